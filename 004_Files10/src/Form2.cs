@@ -231,9 +231,9 @@ namespace Files_1_0
                 try
                 {
                     string folder = folderBrowserDialog1.SelectedPath;
-                    string[] v = folder.Split('\\');
-                    // Split never yields null elements; a path without a backslash makes v[1]
-                    // throw, and the catch below handles that.
+                    string[] v = folder.Split('\\', System.IO.Path.DirectorySeparatorChar);
+                    // Split never yields null elements; a path without a separator (backslash or
+                    // this machine's own) makes v[1] throw, and the catch below handles that.
                     if (v[1] == null)
                     {
                         MessageBox.Show("Invalid folder", "GarmeNia");

@@ -62,7 +62,7 @@ namespace Files_1_0
                 try
                 {
                   
-                    if (parameters["Shared"].ToString().Equals("true"))
+                    if (Convert.ToString(parameters["Shared"]).Equals("true"))
                     {
                         returnstr = GarmeNiaResponse.checkForSharedFile(file);
                     }
@@ -103,7 +103,9 @@ namespace Files_1_0
         }
         /// <summary>
         /// Loads the saved list if memory holds none. Both paths are made full before they are
-        /// compared, ignoring case, so "..\" segments cannot reach outside a shared folder.
+        /// compared, ignoring case, so "..\" segments cannot reach outside a shared folder. The
+        /// folder prefix ends in this machine's separator, so a sibling such as C:\Shared2 never
+        /// matches C:\Shared.
         /// </summary>
         private static bool IsWithinSharedItems(string file)
         {
@@ -116,7 +118,7 @@ namespace Files_1_0
                 if (string.Equals(fullPath, basePath, StringComparison.OrdinalIgnoreCase))
                     return true;
                 if (item.filetype.Equals("folder") &&
-                    fullPath.StartsWith(basePath.TrimEnd('\\') + "\\", StringComparison.OrdinalIgnoreCase))
+                    fullPath.StartsWith(basePath.TrimEnd('\\', Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
                     return true;
             }
             return false;
