@@ -1,4 +1,5 @@
 using System;
+using Procurios.Public;
 using System.Collections.Generic;
 using System.Collections;
 

@@ -219,7 +219,7 @@ namespace ObveDex.Print_1_0
             try
             {
                 string AppPath = Application.ExecutablePath;
-                string newpath = AppPath.Substring(0, AppPath.LastIndexOf("\\"));
+                string newpath = Path.GetDirectoryName(AppPath);
 
                 MyDLL = Assembly.LoadFrom(@newpath + "//" + AssemblyName + ".dll");
 

@@ -2,6 +2,10 @@
 // client does, and hands them one request per call. Usage: Host COMMAND [ARGS...]
 //   files key=value ...   a request to the Files plug-in's GetData, e.g. files action=x:FILELIST path=
 //   open                  the Files plug-in's StartApplication, then runs the window it shows
+//   setkey NAME VALUE     writes a client setting under HKCU\SOFTWARE\GarmeNia\Settings, as the installer does
+//   printers              the Print part's printer list and printer options
+//   shared FILE           whether the Print part finds FILE shared by the Files part
+//   print key=value ...   hands the request (FileName, PrinterName, Layout, Copies) to PrinterClass.printFile
 using System;
 using System.Collections;
 using System.IO;
@@ -19,7 +23,7 @@ namespace Host
         {
             if (args.Length == 0)
             {
-                Console.WriteLine("usage: Host files key=value ... | open");
+                Console.WriteLine("usage: Host files key=value ... | open | setkey NAME VALUE | printers | shared FILE | print key=value ...");
                 return 2;
             }
             Console.WriteLine(Run(args));
@@ -36,6 +40,18 @@ namespace Host
                     string answer = (string)Call(FilesPlugin(), "StartApplication", "Files");
                     Application.Run((Form)filesPlugin.GetType().GetField("form2").GetValue(filesPlugin));
                     return answer;
+                case "setkey":
+                    Microsoft.Win32.RegistryKey settings = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\GarmeNia\Settings");
+                    settings.SetValue(args[1], args[2]);
+                    settings.Close();
+                    return args[1] + " = " + args[2];
+                case "printers":
+                    Type response = Load("ObveDex.Print_1_0.exe").GetType("ObveDex.Print_1_0.PrintReflexResponse", true);
+                    return Call(response, "printerlist", "") + Environment.NewLine + Call(response, "printerOptions");
+                case "shared":
+                    return Call(PrinterClass(), "checkForSharedFile", args[1]).ToString();
+                case "print":
+                    return (string)Call(PrinterClass(), "printFile", Request(args));
                 default:
                     return "unknown command " + args[0];
             }
@@ -48,15 +64,27 @@ namespace Host
             return filesPlugin;
         }
 
-        static object Create(string file, string type)
+        static Type PrinterClass()
         {
-            Assembly part = Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file));
-            return Activator.CreateInstance(part.GetType(type, true), true);
+            return Load("ObveDex.Print_1_0.exe").GetType("ObveDex.Print_1_0.PrinterClass", true);
         }
 
+        static Assembly Load(string file)
+        {
+            return Assembly.LoadFrom(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file));
+        }
+
+        static object Create(string file, string type)
+        {
+            return Activator.CreateInstance(Load(file).GetType(type, true), true);
+        }
+
+        /// <summary>Calls an instance method of target, or a static one when target is a Type.</summary>
         static object Call(object target, string method, params object[] parameters)
         {
-            return target.GetType().InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static, null, target, parameters);
+            if (target is Type)
+                return ((Type)target).InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static, null, null, parameters);
+            return target.GetType().InvokeMember(method, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, target, parameters);
         }
 
         static SortedList Request(string[] args)
