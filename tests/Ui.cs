@@ -10,11 +10,12 @@ namespace Tests
 {
     /// <summary>
     /// Answers the windows a job opens on top of the ones already open: each message box is read and
-    /// closed, each other window is handed to answer. Returns the messages in the order shown.
+    /// closed, each other window is handed to answer. When done is given, the windows are served until it
+    /// holds. Returns the messages in the order shown.
     /// </summary>
     static class Ui
     {
-        public static List<string> Run(Action job, Action<Form> answer = null)
+        public static List<string> Run(Action job, Action<Form> answer = null, Func<List<string>, bool> done = null)
         {
             List<string> messages = new List<string>();
             HashSet<Form> before = new HashSet<Form>(Application.OpenForms.Cast<Form>());
@@ -36,7 +37,12 @@ namespace Tests
                 }
             };
             timer.Start();
-            try { job(); }
+            try
+            {
+                job();
+                for (DateTime end = DateTime.Now.AddSeconds(30); done != null && !done(messages) && DateTime.Now < end; System.Threading.Thread.Sleep(20))
+                    Application.DoEvents();
+            }
             finally { timer.Stop(); timer.Dispose(); }
             return messages;
         }
