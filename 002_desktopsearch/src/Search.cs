@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
+using Procurios.Public;
 using System.Data.OleDb;
 using Microsoft.Search.Interop;
 using System.Collections.Specialized;

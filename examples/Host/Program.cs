@@ -6,6 +6,9 @@
 //   printers              the Print part's printer list and printer options
 //   shared FILE           whether the Print part finds FILE shared by the Files part
 //   print key=value ...   hands the request (FileName, PrinterName, Layout, Copies) to PrinterClass.printFile
+//   search WORDS CATEGORY what the desktop search part's searchString returns (All, Documents, Mails, Music,
+//                         "Pictures and Videos")
+//   about                 shows the desktop search part's StartupForm
 using System;
 using System.Collections;
 using System.IO;
@@ -23,7 +26,7 @@ namespace Host
         {
             if (args.Length == 0)
             {
-                Console.WriteLine("usage: Host files key=value ... | open | setkey NAME VALUE | printers | shared FILE | print key=value ...");
+                Console.WriteLine("usage: Host files key=value ... | open | setkey NAME VALUE | printers | shared FILE | print key=value ... | search WORDS CATEGORY | about");
                 return 2;
             }
             Console.WriteLine(Run(args));
@@ -52,6 +55,11 @@ namespace Host
                     return Call(PrinterClass(), "checkForSharedFile", args[1]).ToString();
                 case "print":
                     return (string)Call(PrinterClass(), "printFile", Request(args));
+                case "search":
+                    return (string)Call(Load("desktopsearch.dll").GetType("desktopsearch.search", true), "searchString", args[1], args[2]);
+                case "about":
+                    Application.Run((Form)Create("desktopsearch.dll", "desktopsearch.StartupForm"));
+                    return "closed";
                 default:
                     return "unknown command " + args[0];
             }
