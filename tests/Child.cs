@@ -1,15 +1,34 @@
+using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 
 namespace Tests
 {
-    /// <summary>Runs the example host in a child process, as a user runs it, and returns what it prints.</summary>
+    /// <summary>Runs the example host, the driver (Tests.exe) and the server stand-in in processes of their own.</summary>
     static class Child
     {
+        static readonly string build = AppDomain.CurrentDomain.BaseDirectory;
+
+        /// <summary>The example host, as a user runs it, with one environment variable (NAME=VALUE) set.</summary>
         public static string Host(string environment, params string[] args)
         {
-            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Host.exe") + "\" " + string.Join(" ", System.Array.ConvertAll(args, a => "\"" + a + "\"")))
+            return Run(build, "Host.exe", environment, args);
+        }
+
+        /// <summary>Tests.exe's Driver, from the copy of the program's folder given.</summary>
+        public static string Driver(string folder, string environment, params string[] args)
+        {
+            return Run(folder, "Tests.exe", environment, args);
+        }
+
+        static string Run(string folder, string exe, string environment, string[] args)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, exe) + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
             {
+                WorkingDirectory = folder,
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
             };
@@ -19,8 +38,32 @@ namespace Tests
             {
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
-                return output.Trim();
+                return output.Replace("\r", "").Trim();
             }
+        }
+
+        public static int FreePort()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            return port;
+        }
+
+        /// <summary>stubs/server.py serving folder on port, knowing the accounts (JSON) given; kill it when done.</summary>
+        public static Process Server(string folder, int port, string accounts = null)
+        {
+            string arguments = Path.Combine(build, "..", "stubs", "server.py") + " " + folder + " " + port;
+            if (accounts != null)
+            {
+                File.WriteAllText(Path.Combine(folder, "..", port + ".json"), accounts);
+                arguments += " " + Path.Combine(folder, "..", port + ".json");
+            }
+            Process server = Process.Start(new ProcessStartInfo("python3", arguments) { UseShellExecute = false });
+            for (int i = 0; i < 100; i++, Thread.Sleep(50))
+                try { new TcpClient("127.0.0.1", port).Close(); break; } catch (SocketException) { }
+            return server;
         }
     }
 }

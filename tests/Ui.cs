@@ -15,6 +15,9 @@ namespace Tests
     /// </summary>
     static class Ui
     {
+        /// <summary>Told each message as it is read, before the job goes on (it may end the process).</summary>
+        public static Action<string> Heard = message => { };
+
         public static List<string> Run(Action job, Action<Form> answer = null, Func<List<string>, bool> done = null)
         {
             List<string> messages = new List<string>();
@@ -30,6 +33,7 @@ namespace Tests
                     if (form.GetType().Name == "MessageBoxForm")
                     {
                         messages.Add((string)form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form));
+                        Heard(messages.Last());
                         form.Close();
                     }
                     else if (answer != null)

@@ -11,7 +11,7 @@ namespace Tests
 {
     /// <summary>
     /// The update window against the server stand-in (stubs/server.py), each run in a copy of the program's
-    /// folder through UpdateDriver.
+    /// folder through Driver.
     /// </summary>
     public class UpdateTests : IDisposable
     {
@@ -28,10 +28,7 @@ namespace Tests
             Directory.CreateDirectory(program);
             foreach (string file in Directory.GetFiles(build))
                 File.Copy(file, Path.Combine(program, Path.GetFileName(file)));
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            port = Child.FreePort();
             Setting("path", "http://127.0.0.1:" + port);
             Setting("HtmlProxySetting", "0");
         }
@@ -43,12 +40,7 @@ namespace Tests
 
         static void Setting(string name, string value) { Child.Host(null, "setkey", name, value); }
 
-        void Serve()
-        {
-            server = Process.Start(new ProcessStartInfo("python3", Path.Combine(build, "..", "stubs", "server.py") + " " + served + " " + port) { UseShellExecute = false });
-            for (int i = 0; i < 100; i++, Thread.Sleep(50))
-                try { new TcpClient("127.0.0.1", port).Close(); return; } catch (SocketException) { }
-        }
+        void Serve() { server = Child.Server(served, port); }
 
         void Offer(string list, params string[] files)
         {
@@ -59,16 +51,7 @@ namespace Tests
 
         string Entry(string file, string host = null) { return "{\"From\": \"http://" + (host ?? "127.0.0.1:" + port) + "/Downloads/" + file + "\", \"To\": \"/\"}"; }
 
-        string Update(params string[] args)
-        {
-            ProcessStartInfo start = new ProcessStartInfo("mono", "Tests.exe update " + string.Join(" ", args)) { WorkingDirectory = program, UseShellExecute = false, RedirectStandardOutput = true };
-            using (Process driver = Process.Start(start))
-            {
-                string output = driver.StandardOutput.ReadToEnd();
-                driver.WaitForExit();
-                return output.Replace("\r", "").Trim();
-            }
-        }
+        string Update(params string[] args) { return Child.Driver(program, null, new[] { "update" }.Concat(args).ToArray()); }
 
         string[] Temporary() { return Directory.GetFiles(program, "*.tmp"); }
 

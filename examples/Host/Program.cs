@@ -9,6 +9,7 @@
 //   search WORDS CATEGORY what the desktop search part's searchString returns (All, Documents, Mails, Music,
 //                         "Pictures and Videos")
 //   about                 shows the desktop search part's StartupForm
+//   activate              the sign-in dialog (UserActivation), with the proxy settings that httpProxy stored
 using System;
 using System.Collections;
 using System.IO;
@@ -26,7 +27,7 @@ namespace Host
         {
             if (args.Length == 0)
             {
-                Console.WriteLine("usage: Host files key=value ... | open | setkey NAME VALUE | printers | shared FILE | print key=value ... | search WORDS CATEGORY | about");
+                Console.WriteLine("usage: Host files key=value ... | open | setkey NAME VALUE | printers | shared FILE | print key=value ... | search WORDS CATEGORY | about | activate");
                 return 2;
             }
             Console.WriteLine(Run(args));
@@ -60,6 +61,11 @@ namespace Host
                 case "about":
                     Application.Run((Form)Create("desktopsearch.dll", "desktopsearch.StartupForm"));
                     return "closed";
+                case "activate":
+                    Type activation = Load("GarmeNia.Activation.dll").GetType("GarmeNia.Activation.UserActivation", true);
+                    activation.GetField("selectedProxy").SetValue(null, Setting("HtmlProxySetting"));
+                    Application.Run((Form)Activator.CreateInstance(activation, Setting("HtmlProxySetting") == "1", Setting("HtmlProxyIP"), Setting("HtmlProxyPort")));
+                    return "closed";
                 default:
                     return "unknown command " + args[0];
             }
@@ -70,6 +76,12 @@ namespace Host
             if (filesPlugin == null)
                 filesPlugin = Create("Files_1_0.exe", "Files_1_0.Plugin");
             return filesPlugin;
+        }
+
+        static string Setting(string name)
+        {
+            using (Microsoft.Win32.RegistryKey settings = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\GarmeNia\Settings"))
+                return Convert.ToString(settings.GetValue(name, ""));
         }
 
         static Type PrinterClass()

@@ -1,0 +1,99 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AutoUpdate;
+using GarmeNia.Activation;
+using Microsoft.Win32;
+
+namespace Tests
+{
+    /// <summary>
+    /// Runs a window in a process of its own, as its program does, for the jobs that end the process or that
+    /// work in the program's own folder; prints each message it answers, then what the job left.
+    ///   mono Tests.exe update VERSION|converter [close|cancel]   presses Start in the update window; "close"
+    ///       closes it at the end, "cancel" at the first progress report
+    ///   mono Tests.exe activate USER PASSWORD [enter|facebook]    signs in with Validate, Enter or Facebook
+    ///   mono Tests.exe proxy none|auto|manual [IP PORT]            applies a proxy setting, then reopens it
+    /// </summary>
+    static class Driver
+    {
+        static int Main(string[] args)
+        {
+            Ui.Heard = message => Console.WriteLine("message: " + message);
+            if (args[0] == "update")
+                Update(args);
+            else if (args[0] == "activate")
+                Activate(args);
+            else if (args[0] == "proxy")
+                Proxy(args);
+            return 0;
+        }
+
+        static void Update(string[] args)
+        {
+            frmUpdate form = args[1] == "converter" ? new frmUpdate(true) : new frmUpdate(args[1]);
+            form.Show();
+            BackgroundWorker worker = (BackgroundWorker)Field(form, "backgroundWorker1");
+            if (args.Contains("cancel"))
+                worker.ProgressChanged += (s, e) => form.Close();
+            Button start = (Button)Field(form, "btnstart");
+            Ui.Run(() => start.PerformClick(), done: m => m.Count > 0 || start.Enabled && !worker.IsBusy);
+            if (!form.IsDisposed)
+            {
+                Console.WriteLine("progress: " + ((Label)Field(form, "lblprogress")).Text);
+                Console.WriteLine("start: " + start.Enabled);
+                Console.WriteLine("version: " + Setting("versionnumber"));
+                if (args.Contains("close"))
+                    form.Close();
+            }
+        }
+
+        /// <summary>The dialog as the client shows it, with the proxy settings httpProxy stored.</summary>
+        static void Activate(string[] args)
+        {
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Console.WriteLine("Username: " + Setting("Username") + "\nSystemname: " + Setting("Systemname"));
+            UserActivation form = new UserActivation(Setting("HtmlProxySetting") == "1", Setting("HtmlProxyIP"), Setting("HtmlProxyPort"));
+            form.Show();
+            ((TextBox)Field(form, "Username_text")).Text = args[1];
+            TextBox password = (TextBox)Field(form, "Password_text");
+            password.Text = args[2];
+            Button validate = (Button)Field(form, "btnValidate");
+            if (args.Contains("enter"))
+                Ui.Run(() => form.GetType().GetMethod("Password_text_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { password, new KeyEventArgs(Keys.Return) }));
+            else
+                Ui.Run(() => ((Button)Field(form, args.Contains("facebook") ? "Connect" : "btnValidate")).PerformClick());
+            Console.WriteLine("password: " + password.Text + "\nvalidate: " + validate.Enabled);
+            form.CloseAppOnExit = false;
+        }
+
+        static void Proxy(string[] args)
+        {
+            httpProxy dialog = new httpProxy();
+            dialog.Show();
+            RadioButton[] choices = Ui.All(dialog).OfType<RadioButton>().ToArray();
+            choices.First(r => r.Text.StartsWith(args[1] == "none" ? "No" : args[1] == "auto" ? "Auto" : "Manual", StringComparison.OrdinalIgnoreCase)).Checked = true;
+            TextBox[] boxes = Ui.All(dialog).OfType<TextBox>().OrderBy(t => t.MaxLength).ToArray();
+            if (args.Length > 3)
+            {
+                boxes[1].Text = args[2];
+                boxes[0].Text = args[3];
+            }
+            Ui.Run(() => Ui.Click(dialog, "Apply"));
+            Console.WriteLine("stored: " + Setting("HtmlProxySetting") + " " + Setting("HtmlProxyIP") + " " + Setting("HtmlProxyPort"));
+            httpProxy again = new httpProxy();
+            again.Show();
+            boxes = Ui.All(again).OfType<TextBox>().OrderBy(t => t.MaxLength).ToArray();
+            Console.WriteLine("reopened: " + Ui.All(again).OfType<RadioButton>().First(r => r.Checked).Text + " " + boxes[1].Text + " " + boxes[0].Text);
+        }
+
+        static string Setting(string name)
+        {
+            using (RegistryKey settings = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\GarmeNia\Settings"))
+                return Convert.ToString(settings.GetValue(name, ""));
+        }
+
+        static object Field(object o, string name) { return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
+    }
+}
