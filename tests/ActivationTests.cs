@@ -88,22 +88,10 @@ namespace Tests
         [Fact]
         public void TheSignUpLinkOpensTheSite()
         {
-            string bin = Path.Combine(served, "bin"), log = Path.Combine(served, "iexplore.log");
-            Directory.CreateDirectory(bin);
-            File.WriteAllText(Path.Combine(bin, "iexplore"), "#!/bin/sh\necho \"$@\" > " + log + "\n");
-            Process.Start("chmod", "+x " + Path.Combine(bin, "iexplore")).WaitForExit();
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
-            try
-            {
-                UserActivation form = new UserActivation(false, "", "");
-                form.CloseAppOnExit = false;
-                typeof(UserActivation).GetMethod("linkLabel1_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, null });
-                for (int i = 0; i < 50 && !File.Exists(log); i++) System.Threading.Thread.Sleep(100);
-                System.Threading.Thread.Sleep(200);
-                Assert.Equal("www.desktop-client.example", File.ReadAllText(log).Trim());
-            }
-            finally { Environment.SetEnvironmentVariable("PATH", path); }
+            UserActivation form = new UserActivation(false, "", "");
+            form.CloseAppOnExit = false;
+            MethodInfo link = typeof(UserActivation).GetMethod("linkLabel1_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal("www.desktop-client.example", Child.Started("iexplore", () => link.Invoke(form, new object[] { form, null })));
         }
 
         [Fact]

@@ -42,6 +42,21 @@ namespace Tests
             }
         }
 
+        /// <summary>Runs action with a program of that name first on PATH, and returns the arguments it was started with.</summary>
+        public static string Started(string program, Action action)
+        {
+            string bin = Path.Combine(Path.GetTempPath(), "bin-" + Guid.NewGuid().ToString("N")), log = Path.Combine(bin, "log");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, program), "#!/bin/sh\necho \"$@\" > " + log + ".part && mv " + log + ".part " + log + "\n");
+            Process.Start("chmod", "+x " + Path.Combine(bin, program)).WaitForExit();
+            string path = Environment.GetEnvironmentVariable("PATH");
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            try { action(); }
+            finally { Environment.SetEnvironmentVariable("PATH", path); }
+            for (int i = 0; i < 50 && !File.Exists(log); i++) Thread.Sleep(100);
+            return File.ReadAllText(log).Trim();
+        }
+
         public static int FreePort()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);

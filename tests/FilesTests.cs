@@ -135,23 +135,10 @@ namespace Tests
         [Fact]
         public void DoubleClickOpensTheEntryInExplorer()
         {
-            string bin = Path.Combine(dir, "bin"), log = Path.Combine(dir, "explorer.log");
-            Directory.CreateDirectory(bin);
-            File.WriteAllText(Path.Combine(bin, "explorer.exe"), "#!/bin/sh\necho \"$@\" > " + log + "\n");
-            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "explorer.exe")).WaitForExit();
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
-            try
-            {
-                Form2 form = Open();
-                ShareFiles(form, Path.Combine(dir, "b.pdf"));
-                List(form).Items[0].Selected = true;
-                Click(form, "open_in_explorer");
-                for (int i = 0; i < 50 && !File.Exists(log); i++) System.Threading.Thread.Sleep(100);
-                System.Threading.Thread.Sleep(200);
-                Assert.Equal(Path.Combine(dir, "b.pdf"), File.ReadAllText(log).Trim());
-            }
-            finally { Environment.SetEnvironmentVariable("PATH", path); }
+            Form2 form = Open();
+            ShareFiles(form, Path.Combine(dir, "b.pdf"));
+            List(form).Items[0].Selected = true;
+            Assert.Equal(Path.Combine(dir, "b.pdf"), Child.Started("explorer.exe", () => Click(form, "open_in_explorer")));
         }
 
         [Fact]
