@@ -15,14 +15,20 @@ namespace Tests
 
         public FilesTests()
         {
-            string store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "garmenia");
-            if (Directory.Exists(store)) Directory.Delete(store, true);
+            ForgetShared();
             Directory.CreateDirectory(Path.Combine(dir, "docs", "deep"));
             File.WriteAllText(Path.Combine(dir, "a.txt"), "a");
             File.WriteAllText(Path.Combine(dir, "b.pdf"), "b");
             File.WriteAllText(Path.Combine(dir, "tool.exe"), "x");
             File.WriteAllText(Path.Combine(dir, "docs", "c.doc"), "c");
             File.WriteAllText(Path.Combine(dir, "docs", "deep", "d.png"), "d");
+        }
+
+        /// <summary>Removes the Files part's saved list (its AppData folder).</summary>
+        internal static void ForgetShared()
+        {
+            string store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "garmenia");
+            if (Directory.Exists(store)) Directory.Delete(store, true);
         }
 
         static Form2 Open()
@@ -51,7 +57,7 @@ namespace Tests
             });
         }
 
-        static System.Collections.Generic.List<string> ShareFolder(Form2 form, string folder)
+        internal static System.Collections.Generic.List<string> ShareFolder(Form2 form, string folder)
         {
             ((FolderBrowserDialog)Field(form, "folderBrowserDialog1")).SelectedPath = folder;
             return Click(form, "ShareFolders_Click", dialog => Ui.Click(dialog, "OK"));

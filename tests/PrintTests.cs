@@ -115,12 +115,9 @@ namespace Tests
         [Fact]
         public void SharedAsksTheFilesPlugin()
         {
-            string store = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "garmenia");
-            if (Directory.Exists(store)) Directory.Delete(store, true);
+            FilesTests.ForgetShared();
             Child.Host(null, "setkey", "FilesPlugin", "Files_1_0");
-            Files_1_0.Form2 files = new Files_1_0.Form2();
-            ((FolderBrowserDialog)typeof(Files_1_0.Form2).GetField("folderBrowserDialog1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(files)).SelectedPath = dir;
-            Ui.Run(() => typeof(Files_1_0.Form2).GetMethod("ShareFolders_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(files, new object[] { files, EventArgs.Empty }), d => Ui.Click(d, "OK"));
+            FilesTests.ShareFolder(new Files_1_0.Form2(), dir);
             Assert.Equal("True", Child.Host(null, "shared", Path.Combine(dir, "letter.txt")));
             Assert.Equal("False", Child.Host(null, "shared", "/etc/passwd"));
         }
