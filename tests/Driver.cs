@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using AutoUpdate;
 using GarmeNia.Activation;
-using Microsoft.Win32;
 
 namespace Tests
 {
@@ -44,7 +43,7 @@ namespace Tests
             {
                 Console.WriteLine("progress: " + ((Label)Field(form, "lblprogress")).Text);
                 Console.WriteLine("start: " + start.Enabled);
-                Console.WriteLine("version: " + Setting("versionnumber"));
+                Console.WriteLine("version: " + UserActivation.getKey("versionnumber"));
                 if (args.Contains("close"))
                     form.Close();
             }
@@ -53,8 +52,8 @@ namespace Tests
         /// <summary>The dialog as the client shows it, with the proxy settings httpProxy stored.</summary>
         static void Activate(string[] args)
         {
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => Console.WriteLine("Username: " + Setting("Username") + "\nSystemname: " + Setting("Systemname"));
-            UserActivation form = new UserActivation(Setting("HtmlProxySetting") == "1", Setting("HtmlProxyIP"), Setting("HtmlProxyPort"));
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => Console.WriteLine("Username: " + UserActivation.getKey("Username") + "\nSystemname: " + UserActivation.getKey("Systemname"));
+            UserActivation form = new UserActivation(UserActivation.getKey("HtmlProxySetting") == "1", UserActivation.getKey("HtmlProxyIP"), UserActivation.getKey("HtmlProxyPort"));
             form.Show();
             ((TextBox)Field(form, "Username_text")).Text = args[1];
             TextBox password = (TextBox)Field(form, "Password_text");
@@ -81,17 +80,11 @@ namespace Tests
                 boxes[0].Text = args[3];
             }
             Ui.Run(() => Ui.Click(dialog, "Apply"));
-            Console.WriteLine("stored: " + Setting("HtmlProxySetting") + " " + Setting("HtmlProxyIP") + " " + Setting("HtmlProxyPort"));
+            Console.WriteLine("stored: " + UserActivation.getKey("HtmlProxySetting") + " " + UserActivation.getKey("HtmlProxyIP") + " " + UserActivation.getKey("HtmlProxyPort"));
             httpProxy again = new httpProxy();
             again.Show();
             boxes = Ui.All(again).OfType<TextBox>().OrderBy(t => t.MaxLength).ToArray();
             Console.WriteLine("reopened: " + Ui.All(again).OfType<RadioButton>().First(r => r.Checked).Text + " " + boxes[1].Text + " " + boxes[0].Text);
-        }
-
-        static string Setting(string name)
-        {
-            using (RegistryKey settings = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\GarmeNia\Settings"))
-                return Convert.ToString(settings.GetValue(name, ""));
         }
 
         static object Field(object o, string name) { return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }

@@ -45,9 +45,7 @@ namespace Host
                     Application.Run((Form)filesPlugin.GetType().GetField("form2").GetValue(filesPlugin));
                     return answer;
                 case "setkey":
-                    Microsoft.Win32.RegistryKey settings = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\GarmeNia\Settings");
-                    settings.SetValue(args[1], args[2]);
-                    settings.Close();
+                    Call(Activation(), "setKey", args[1], args[2]);
                     return args[1] + " = " + args[2];
                 case "printers":
                     Type response = Load("ObveDex.Print_1_0.exe").GetType("ObveDex.Print_1_0.PrintReflexResponse", true);
@@ -62,7 +60,7 @@ namespace Host
                     Application.Run((Form)Create("desktopsearch.dll", "desktopsearch.StartupForm"));
                     return "closed";
                 case "activate":
-                    Type activation = Load("GarmeNia.Activation.dll").GetType("GarmeNia.Activation.UserActivation", true);
+                    Type activation = Activation();
                     activation.GetField("selectedProxy").SetValue(null, Setting("HtmlProxySetting"));
                     Application.Run((Form)Activator.CreateInstance(activation, Setting("HtmlProxySetting") == "1", Setting("HtmlProxyIP"), Setting("HtmlProxyPort")));
                     return "closed";
@@ -78,10 +76,15 @@ namespace Host
             return filesPlugin;
         }
 
+        /// <summary>A client setting, read by the Activation part's own getKey.</summary>
         static string Setting(string name)
         {
-            using (Microsoft.Win32.RegistryKey settings = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\GarmeNia\Settings"))
-                return Convert.ToString(settings.GetValue(name, ""));
+            return (string)Call(Activation(), "getKey", name);
+        }
+
+        static Type Activation()
+        {
+            return Load("GarmeNia.Activation.dll").GetType("GarmeNia.Activation.UserActivation", true);
         }
 
         static Type PrinterClass()
