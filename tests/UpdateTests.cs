@@ -42,6 +42,14 @@ namespace Tests
 
         void Serve() { server = Child.Server(served, port); }
 
+        /// <summary>The manual proxy setting, pointed at the server stand-in.</summary>
+        void ProxyThroughServer()
+        {
+            Setting("HtmlProxySetting", "1");
+            Setting("HtmlProxyIP", "127.0.0.1");
+            Setting("HtmlProxyPort", port.ToString());
+        }
+
         void Offer(string list, params string[] files)
         {
             File.WriteAllText(Path.Combine(served, "Downloads", "dcversionupgrade.txt"), list);
@@ -80,9 +88,7 @@ namespace Tests
         {
             File.WriteAllText(Path.Combine(served, "download", "dcwindow", "gsdll32.dll"), "converter");
             Serve();
-            Setting("HtmlProxySetting", "1");
-            Setting("HtmlProxyIP", "127.0.0.1");
-            Setting("HtmlProxyPort", port.ToString());
+            ProxyThroughServer();
             Assert.StartsWith("message: Download Complete", Update("converter"));
             Assert.Equal("converter", File.ReadAllText(Path.Combine(program, "gsdll32.dll")));
         }
@@ -91,9 +97,7 @@ namespace Tests
         public void WithAManualProxyEveryRequestGoesThroughIt()
         {
             Setting("path", "http://updates.example");
-            Setting("HtmlProxySetting", "1");
-            Setting("HtmlProxyIP", "127.0.0.1");
-            Setting("HtmlProxyPort", port.ToString());
+            ProxyThroughServer();
             Offer("[\"2.0\", " + Entry("lib.dat", "updates.example") + "]", "lib.dat");
             Serve();
             Assert.StartsWith("message: Download Complete", Update("1.0"));
