@@ -253,10 +253,10 @@ namespace GarmeNia.Activation
                 {
                     MessageBox.Show("Connection with the registration server interrupted. Please try after sometime. Error: " + ex.Message, "GarmeNia");
                 }
-                // Runs after a rejection or a caught error, so the user can retry. It is not
-                // reached on the paths that exit.
-                btnValidate.Enabled = true;
             }
+            // Runs after the empty-field message, a rejection or a caught error, so the user can
+            // retry. It is not reached on the paths that exit.
+            btnValidate.Enabled = true;
         }
 
         /// <summary>

@@ -333,8 +333,8 @@ namespace Files_1_0
             ListView.ListViewItemCollection itemcollection = listView1.Items;
             if (itemcollection.Count > 0)
             {
-                // Items are removed from listView1.Items while it is being enumerated.
-                foreach (ListViewItem item in itemcollection)
+                // Walks a copy of the rows, so removing one from listView1.Items skips none.
+                foreach (ListViewItem item in new System.Collections.ArrayList(itemcollection))
                 {
                     foreach (FileitemModel fileinfo in FileList.getInstance.sharedfiles)
                     {

@@ -128,8 +128,8 @@ namespace Files_1_0
             try
             {
                 // Reuses one form per plugin instance so its list view stays in step with the
-                // singleton.
-                if (form2 == null)
+                // singleton; a closed (disposed) form is replaced by a new one.
+                if (form2 == null || form2.IsDisposed)
                 {
                     form2 = new Form2();
                     form2.Show();
