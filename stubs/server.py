@@ -9,7 +9,8 @@ folder by that address's path, so fixed addresses in the client are answered on 
 
 ACCOUNTS is a JSON file of the accounts the registration form (POST /desktopInstall.html) knows:
 [{"user": "ann", "password": "secret", "facebook": "1001", "mailSent": false}, ...]. Its reply's first header,
-status, is "success" or "failure", and msg carries the text: the user's name on success.
+status, is "success" or "failure", and msg carries the text: the user's name on success. Each form is logged on
+stderr as it was sent.
 """
 import http.server
 import json
@@ -36,7 +37,9 @@ class Handler(http.server.BaseHTTPRequestHandler):
         if urllib.parse.urlsplit(self.path).path != "/desktopInstall.html":
             self.send_error(404)
             return
-        form = urllib.parse.parse_qs(self.rfile.read(int(self.headers["Content-Length"])).decode("ascii"))
+        body = self.rfile.read(int(self.headers["Content-Length"])).decode("ascii")
+        self.log_message("form %s", body)
+        form = urllib.parse.parse_qs(body)
         value = lambda name: form.get(name, [""])[0]
         if "uid" in form:
             found = [a for a in self.server.accounts if a.get("facebook") == value("uid")]

@@ -2,9 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Text.RegularExpressions;
-using System.Windows.Forms;
 using GarmeNia.Activation;
 using Xunit;
 
@@ -51,7 +48,7 @@ namespace Tests
             Assert.StartsWith("message: Connection with the registration server interrupted. Please try after sometime. Error: ", Driver(null, "activate", "ann", "secret"));
             server = Child.Server(served, port, Accounts);
             Assert.Equal("message: Invalid username or password.\npassword: \nvalidate: True\nUsername: \nSystemname:", Driver(null, "activate", "ann", "wrong"));
-            Assert.StartsWith("message: Please enter the necessary fields.\npassword: \n", Driver(null, "activate", "ann", ""));
+            Assert.Equal("message: Please enter the necessary fields.\n" + SignedIn("ann"), Driver(null, "activate", "ann", "", "retry", "secret"));
         }
 
         [Fact]
@@ -85,24 +82,27 @@ namespace Tests
             Assert.Equal(new[] { "message: Setting Saved", "stored: 0", "reopened: No Proxy" }, new[] { none[0], none[1].Substring(0, 9), none[2].Trim() });
         }
 
+        /// <summary>With stubs/bin (Internet Explorer's stand-in) on PATH, as tests/run sets it.</summary>
         [Fact]
         public void TheSignUpLinkOpensTheSite()
         {
-            UserActivation form = new UserActivation(false, "", "");
-            form.CloseAppOnExit = false;
-            MethodInfo link = typeof(UserActivation).GetMethod("linkLabel1_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance);
-            Assert.Equal("www.desktop-client.example", Child.Started("iexplore", () => link.Invoke(form, new object[] { form, null })));
+            Assert.Contains("iexplore opens www.desktop-client.example", Driver(null, "activate", "", "", "signup"));
         }
 
         [Fact]
-        public void TheFingerprintIsThisMachines()
+        public void EachSignInSendsTheFingerprintAndTheOldMac()
         {
             string id = hardwareID.getUID();
             Assert.Matches("^[0-9A-F]{32}$", id);
-            Assert.Equal(id, hardwareID.getUID());
-            string[] macs = Directory.GetDirectories("/sys/class/net").Where(d => Path.GetFileName(d) != "lo")
-                .Select(d => File.ReadAllText(Path.Combine(d, "address")).Trim().ToUpperInvariant()).ToArray();
-            Assert.Contains(hardwareID.getMacAddress(), macs);
+            server = Child.Server(served, port, Accounts);
+            Driver(null, "activate", "ann", "secret");
+            Driver("FACEBOOK_UID=1001", "activate", "", "", "facebook");
+            server.Kill();
+            server.WaitForExit();
+            string[] forms = server.StandardError.ReadToEnd().Split('\n').Where(l => l.Contains(" form ")).ToArray();
+            server = null;
+            Assert.Equal(2, forms.Length);
+            Assert.All(forms, form => Assert.EndsWith("mac=" + id + "&systemname=" + System.Net.Dns.GetHostName() + "&oldmac=" + hardwareID.getMacAddress(), form.Trim()));
         }
     }
 }

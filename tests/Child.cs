@@ -42,21 +42,6 @@ namespace Tests
             }
         }
 
-        /// <summary>Runs action with a program of that name first on PATH, and returns the arguments it was started with.</summary>
-        public static string Started(string program, Action action)
-        {
-            string bin = Path.Combine(Path.GetTempPath(), "bin-" + Guid.NewGuid().ToString("N")), log = Path.Combine(bin, "log");
-            Directory.CreateDirectory(bin);
-            File.WriteAllText(Path.Combine(bin, program), "#!/bin/sh\necho \"$@\" > " + log + ".part && mv " + log + ".part " + log + "\n");
-            Process.Start("chmod", "+x " + Path.Combine(bin, program)).WaitForExit();
-            string path = Environment.GetEnvironmentVariable("PATH");
-            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
-            try { action(); }
-            finally { Environment.SetEnvironmentVariable("PATH", path); }
-            for (int i = 0; i < 50 && !File.Exists(log); i++) Thread.Sleep(100);
-            return File.ReadAllText(log).Trim();
-        }
-
         public static int FreePort()
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
@@ -66,7 +51,8 @@ namespace Tests
             return port;
         }
 
-        /// <summary>stubs/server.py serving folder on port, knowing the accounts (JSON) given; kill it when done.</summary>
+        /// <summary>stubs/server.py serving folder on port, knowing the accounts (JSON) given; kill it when done,
+        /// then read its log (the forms it answered) from StandardError.</summary>
         public static Process Server(string folder, int port, string accounts = null)
         {
             string arguments = Path.Combine(build, "..", "stubs", "server.py") + " " + folder + " " + port;
@@ -75,7 +61,7 @@ namespace Tests
                 File.WriteAllText(Path.Combine(folder, "..", port + ".json"), accounts);
                 arguments += " " + Path.Combine(folder, "..", port + ".json");
             }
-            Process server = Process.Start(new ProcessStartInfo("python3", arguments) { UseShellExecute = false });
+            Process server = Process.Start(new ProcessStartInfo("python3", arguments) { UseShellExecute = false, RedirectStandardError = true });
             for (int i = 0; i < 100; i++, Thread.Sleep(50))
                 try { new TcpClient("127.0.0.1", port).Close(); break; } catch (SocketException) { }
             return server;

@@ -13,7 +13,9 @@ namespace Tests
     /// work in the program's own folder; prints each message it answers, then what the job left.
     ///   mono Tests.exe update VERSION|converter [close|cancel]   presses Start in the update window; "close"
     ///       closes it at the end, "cancel" at the first progress report
-    ///   mono Tests.exe activate USER PASSWORD [enter|facebook]    signs in with Validate, Enter or Facebook
+    ///   mono Tests.exe activate USER PASSWORD [enter|facebook|signup|retry PASSWORD2]  signs in with Validate,
+    ///       Enter or Facebook, or clicks the sign-up link; "retry" then types PASSWORD2 and clicks Validate again
+    ///   mono Tests.exe open NAME                                 double-clicks that row of the Files window
     ///   mono Tests.exe proxy none|auto|manual [IP PORT]            applies a proxy setting, then reopens it
     /// </summary>
     static class Driver
@@ -27,6 +29,8 @@ namespace Tests
                 Activate(args);
             else if (args[0] == "proxy")
                 Proxy(args);
+            else if (args[0] == "open")
+                Open(args[1]);
             return 0;
         }
 
@@ -61,8 +65,15 @@ namespace Tests
             Button validate = (Button)Field(form, "btnValidate");
             if (args.Contains("enter"))
                 Ui.Run(() => form.GetType().GetMethod("Password_text_KeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { password, new KeyEventArgs(Keys.Return) }));
+            else if (args.Contains("signup"))
+                form.GetType().GetMethod("linkLabel1_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, null });
             else
                 Ui.Run(() => ((Button)Field(form, args.Contains("facebook") ? "Connect" : "btnValidate")).PerformClick());
+            if (args.Contains("retry"))
+            {
+                password.Text = args[4];
+                Ui.Run(() => validate.PerformClick());
+            }
             Console.WriteLine("password: " + password.Text + "\nvalidate: " + validate.Enabled);
             form.CloseAppOnExit = false;
         }
@@ -87,6 +98,17 @@ namespace Tests
             Console.WriteLine("reopened: " + Ui.All(again).OfType<RadioButton>().First(r => r.Checked).Text + " " + boxes[1].Text + " " + boxes[0].Text);
         }
 
-        static object Field(object o, string name) { return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
+        /// <summary>The Files window with its saved list; the row named is selected and double-clicked.</summary>
+        static void Open(string name)
+        {
+            Files_1_0.Form2 form = new Files_1_0.Form2();
+            form.Show();
+            ListView list = (ListView)Field(form, "listView1");
+            list.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
+            Console.WriteLine("window: " + (form.Visible && !form.IsDisposed));
+        }
+
+        internal static object Field(object o, string name) { return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o); }
     }
 }

@@ -38,9 +38,7 @@ namespace Tests
             return form;
         }
 
-        static ListView List(Form2 form) { return (ListView)Field(form, "listView1"); }
-
-        static object Field(object o, string name) { return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o); }
+        static ListView List(Form2 form) { return (ListView)Driver.Field(form, "listView1"); }
 
         static System.Collections.Generic.List<string> Click(Form2 form, string handler, Action<Form> answer = null)
         {
@@ -59,7 +57,7 @@ namespace Tests
 
         internal static System.Collections.Generic.List<string> ShareFolder(Form2 form, string folder)
         {
-            ((FolderBrowserDialog)Field(form, "folderBrowserDialog1")).SelectedPath = folder;
+            ((FolderBrowserDialog)Driver.Field(form, "folderBrowserDialog1")).SelectedPath = folder;
             return Click(form, "ShareFolders_Click", dialog => Ui.Click(dialog, "OK"));
         }
 
@@ -93,11 +91,16 @@ namespace Tests
             form.Close();
         }
 
-        static System.Collections.Generic.List<Files_1_0.SharingUnsharing.FileitemModel> Shared()
+        /// <summary>A property of the Files part's list (FileList.getInstance).</summary>
+        static object FileList(string property)
         {
             Type type = typeof(Form2).Assembly.GetType("Files_1_0.FileList");
-            object list = type.GetProperty("getInstance").GetValue(null);
-            return (System.Collections.Generic.List<Files_1_0.SharingUnsharing.FileitemModel>)type.GetProperty("sharedfiles").GetValue(list);
+            return type.GetProperty(property).GetValue(type.GetProperty("getInstance").GetValue(null));
+        }
+
+        static System.Collections.Generic.List<Files_1_0.SharingUnsharing.FileitemModel> Shared()
+        {
+            return (System.Collections.Generic.List<Files_1_0.SharingUnsharing.FileitemModel>)FileList("sharedfiles");
         }
 
         [Fact]
@@ -118,12 +121,17 @@ namespace Tests
         {
             Form2 form = Open();
             Assert.Equal(new[] { "Please share Files/Folder." }, Click(form, "btnRefresh_Click"));
-            ShareFiles(form, Path.Combine(dir, "a.txt"), Path.Combine(dir, "b.pdf"));
+            ShareFiles(form, Path.Combine(dir, "a.txt"), Path.Combine(dir, "b.pdf"), Path.Combine(dir, "tool.exe"));
             ShareFolder(form, Path.Combine(dir, "docs"));
+            Assert.Equal(new[] { "a.txt", "b.pdf", "tool.exe", "docs" }, List(form).Items.Cast<ListViewItem>().Select(i => i.Text));
             File.Delete(Path.Combine(dir, "a.txt"));
+            File.Delete(Path.Combine(dir, "b.pdf"));
             Directory.Delete(Path.Combine(dir, "docs"), true);
             Assert.Empty(Click(form, "btnRefresh_Click"));
-            Assert.Equal(new[] { "b.pdf" }, List(form).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "tool.exe" }, List(form).Items.Cast<ListViewItem>().Select(i => i.Text));
+            form.Close();
+            Assert.Equal(new[] { "tool.exe" }, List(Open()).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(1L, FileList("presentfilecount"));
         }
 
         [Fact]
@@ -138,23 +146,20 @@ namespace Tests
             Assert.Equal(new[] { "a.txt", "b.pdf" }, List(form).Items.Cast<ListViewItem>().Select(i => i.Text));
         }
 
+        /// <summary>In the program's own process, with stubs/bin (Explorer's stand-in) on PATH as tests/run sets it.</summary>
         [Fact]
         public void DoubleClickOpensTheEntryInExplorer()
         {
             Form2 form = Open();
             ShareFiles(form, Path.Combine(dir, "b.pdf"));
-            List(form).Items[0].Selected = true;
-            Assert.Equal(Path.Combine(dir, "b.pdf"), Child.Started("explorer.exe", () => Click(form, "open_in_explorer")));
-        }
-
-        [Fact]
-        public void TheListSurvivesARestart()
-        {
-            Form2 form = Open();
-            ShareFiles(form, Path.Combine(dir, "a.txt"));
             ShareFolder(form, Path.Combine(dir, "docs"));
             form.Close();
-            Assert.Equal(new[] { "a.txt", "docs" }, List(Open()).Items.Cast<ListViewItem>().Select(i => i.Text));
+            foreach (string name in new[] { "b.pdf", "docs" })
+            {
+                string shown = Child.Driver(AppDomain.CurrentDomain.BaseDirectory, null, "open", name);
+                Assert.Contains("explorer.exe opens " + Path.Combine(dir, name), shown);
+                Assert.Contains("window: True", shown);
+            }
         }
 
         static string Host(params string[] args) { return global::Host.Program.Run(args); }
@@ -198,7 +203,7 @@ namespace Tests
         }
 
         [Fact]
-        public void StartApplicationShowsOneWindow()
+        public void StartApplicationShowsOneWindowAndANewOneOnceClosed()
         {
             Type type = typeof(Form2).Assembly.GetType("Files_1_0.Plugin");
             object plugin = Activator.CreateInstance(type);
@@ -209,7 +214,14 @@ namespace Tests
             Assert.Equal("true", type.GetMethod("StartApplication").Invoke(plugin, new object[] { "Files" }));
             Assert.Same(first, type.GetField("form2").GetValue(plugin));
             Assert.True(first.Visible);
+            ShareFiles(first, Path.Combine(dir, "a.txt"));
             first.Close();
+            Assert.Equal("true", type.GetMethod("StartApplication").Invoke(plugin, new object[] { "Files" }));
+            Form2 second = (Form2)type.GetField("form2").GetValue(plugin);
+            Assert.NotSame(first, second);
+            Assert.True(second.Visible);
+            Assert.Equal(new[] { "a.txt" }, List(second).Items.Cast<ListViewItem>().Select(i => i.Text));
+            second.Close();
         }
     }
 }

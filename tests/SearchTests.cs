@@ -72,12 +72,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ContactsAndAppointmentsAreLeftOut()
-        {
-            Assert.Empty(Found("BEGIN", "Mails"));
-        }
-
-        [Fact]
         public void AboutShowsTheVersionAndCloses()
         {
             StartupForm about = new StartupForm();

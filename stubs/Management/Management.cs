@@ -1,7 +1,7 @@
 // Stand-in for WMI (System.Management), which is part of Windows and which Mono does not implement: only the
-// types and members hardwareID calls, answering its four queries from this machine's own facts: the root
-// volume (its device number, as the volume serial), the processor (its signature from /proc/cpuinfo), the board
-// (/sys/class/dmi/id/board_serial, where it can be read) and the network adapters.
+// types and members hardwareID calls, answering its four queries from this machine's own facts: the volume
+// mounted at the drive the query names (its device number, as the volume serial), the processor (its signature
+// from /proc/cpuinfo), the board (/sys/class/dmi/id/board_serial, where it can be read) and the network adapters.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -31,15 +31,16 @@ namespace System.Management
 
         internal ManagementObject() { }
 
-        /// <summary>Only win32_logicaldisk.deviceid="...": this machine's root volume.</summary>
+        /// <summary>Only win32_logicaldisk.deviceid="DRIVE:", DRIVE being a mount point such as "/".</summary>
         public ManagementObject(string path) { this.path = path; }
 
         public void Get()
         {
-            if (!path.StartsWith("win32_logicaldisk", StringComparison.OrdinalIgnoreCase))
+            Match drive = Regex.Match(path, "^win32_logicaldisk\\.deviceid=\"(.*):\"$", RegexOptions.IgnoreCase);
+            string[] mount = File.ReadAllLines("/proc/self/mountinfo").Select(l => l.Split(' ')).LastOrDefault(f => drive.Success && f[4] == drive.Groups[1].Value);
+            if (mount == null)
                 throw new ManagementException("Not found: " + path);
-            string root = File.ReadAllLines("/proc/self/mountinfo").Select(l => l.Split(' ')).First(f => f[4] == "/")[2];
-            string[] device = root.Split(':');
+            string[] device = mount[2].Split(':');
             Properties.values["VolumeSerialNumber"] = (int.Parse(device[0]) << 20 | int.Parse(device[1])).ToString("X8");
         }
 

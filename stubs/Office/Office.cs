@@ -95,7 +95,7 @@ namespace Microsoft.Office.Interop.Word
 namespace Microsoft.Office.Interop.Excel
 {
     public enum XlPageOrientation { xlPortrait = 1, xlLandscape = 2 }
-    public enum XlPlatform { xlMacintosh = 1, xlWindows = 2, xlMSDOS = 3 }
+    public enum XlPlatform { xlWindows = 2 }
 
     public class PageSetup { public XlPageOrientation Orientation; }
 
@@ -138,8 +138,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
     using Microsoft.Office.Core;
 
-    public enum PpPrintOutputType { ppPrintOutputSlides = 1, ppPrintOutputOneSlideHandouts = 8 }
-    public enum PpPrintColorType { ppPrintColor = 1, ppPrintBlackAndWhite = 2, ppPrintPureBlackAndWhite = 3 }
+    public enum PpPrintOutputType { ppPrintOutputOneSlideHandouts = 8 }
+    public enum PpPrintColorType { ppPrintPureBlackAndWhite = 3 }
 
     public class PrintOptions
     {
@@ -161,7 +161,8 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public void PrintOut(int From, int To, string PrintToFile, int Copies, MsoTriState Collate)
         {
-            Registration.Print("PowerPoint", file, Application.ActivePrinter, Copies, PageSetup.SlideOrientation);
+            // PowerPoint prints on the system's default printer.
+            Registration.Print("PowerPoint", file, new System.Drawing.Printing.PrinterSettings().PrinterName, Copies, PageSetup.SlideOrientation);
         }
 
         public void Close() { }
@@ -179,8 +180,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class Application
     {
-        /// <summary>PowerPoint prints on the system's default printer.</summary>
-        public static string ActivePrinter { get { return new System.Drawing.Printing.PrinterSettings().PrinterName; } }
         public Presentations Presentations = new Presentations();
         public void Quit() { }
     }

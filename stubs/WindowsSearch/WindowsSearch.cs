@@ -4,7 +4,7 @@
 // catalog cannot be had, as when Windows Search is not installed. Running the generated SQL applies what it
 // says: every Contains(*, 'word') (in the file's name or text, ignoring case), the scope ('file:' for files,
 // 'mapi:' for the mail store's items: .eml, .vcf and .ics files), Contains(System.ItemType, ...) against the
-// extension, TOP and ORDER BY System.ItemDate. The four columns are the path, size, date and item type text.
+// extension, TOP and ORDER BY System.ItemDate DESC. The four columns are the path, size, date and item type text.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,7 +45,7 @@ namespace Microsoft.Search.Interop
         public string GenerateSQLFromUserQuery(string userQuery)
         {
             return "SELECT TOP " + QueryMaxResults + " " + QuerySelectColumns + " FROM SystemIndex WHERE System.Search.Store IS NOT NULL "
-                + QueryWhereRestrictions + (string.IsNullOrEmpty(QuerySorting) ? "" : " ORDER BY " + QuerySorting);
+                + QueryWhereRestrictions + " ORDER BY " + QuerySorting;
         }
     }
 }
@@ -95,9 +95,8 @@ namespace System.Data.OleDb
                 .Where(f => scope == "" || (scope == "mapi:") == mailItems.ContainsKey(f.Extension))
                 .Where(f => !typeClause.Success || types.Contains(f.Extension, StringComparer.OrdinalIgnoreCase))
                 .Where(f => words.All(w => f.Name.IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0 || File.ReadAllText(f.FullName).IndexOf(w, StringComparison.OrdinalIgnoreCase) >= 0));
-            Match order = Regex.Match(sql, @"ORDER BY System\.ItemDate( DESC)?");
-            if (order.Success)
-                items = order.Groups[1].Success ? items.OrderByDescending(f => f.LastWriteTime) : items.OrderBy(f => f.LastWriteTime);
+            if (Regex.IsMatch(sql, @"ORDER BY System\.ItemDate DESC"))
+                items = items.OrderByDescending(f => f.LastWriteTime);
             Match top = Regex.Match(sql, @"TOP (\d+)");
             if (top.Success)
                 items = items.Take(int.Parse(top.Groups[1].Value));
