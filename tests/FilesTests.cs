@@ -40,6 +40,8 @@ namespace Tests
 
         static ListView List(Form2 form) { return (ListView)Driver.Field(form, "listView1"); }
 
+        static System.Collections.Generic.IEnumerable<string> Names(Form2 form) { return List(form).Items.Cast<ListViewItem>().Select(i => i.Text); }
+
         static System.Collections.Generic.List<string> Click(Form2 form, string handler, Action<Form> answer = null)
         {
             return Ui.Run(() => form.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty }), answer);
@@ -111,9 +113,9 @@ namespace Tests
             ShareFiles(form, Path.Combine(dir, "a.txt"), Path.Combine(dir, "b.pdf"));
             List(form).Items.Cast<ListViewItem>().First(i => i.Text == "a.txt").Selected = true;
             Assert.Empty(Click(form, "Remove_Click"));
-            Assert.Equal(new[] { "b.pdf" }, List(form).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "b.pdf" }, Names(form));
             form.Close();
-            Assert.Equal(new[] { "b.pdf" }, List(Open()).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "b.pdf" }, Names(Open()));
         }
 
         [Fact]
@@ -123,14 +125,14 @@ namespace Tests
             Assert.Equal(new[] { "Please share Files/Folder." }, Click(form, "btnRefresh_Click"));
             ShareFiles(form, Path.Combine(dir, "a.txt"), Path.Combine(dir, "b.pdf"), Path.Combine(dir, "tool.exe"));
             ShareFolder(form, Path.Combine(dir, "docs"));
-            Assert.Equal(new[] { "a.txt", "b.pdf", "tool.exe", "docs" }, List(form).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "a.txt", "b.pdf", "tool.exe", "docs" }, Names(form));
             File.Delete(Path.Combine(dir, "a.txt"));
             File.Delete(Path.Combine(dir, "b.pdf"));
             Directory.Delete(Path.Combine(dir, "docs"), true);
             Assert.Empty(Click(form, "btnRefresh_Click"));
-            Assert.Equal(new[] { "tool.exe" }, List(form).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "tool.exe" }, Names(form));
             form.Close();
-            Assert.Equal(new[] { "tool.exe" }, List(Open()).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "tool.exe" }, Names(Open()));
             Assert.Equal(1L, FileList("presentfilecount"));
         }
 
@@ -141,9 +143,9 @@ namespace Tests
             ShareFiles(form, Path.Combine(dir, "b.pdf"), Path.Combine(dir, "a.txt"));
             MethodInfo click = typeof(Form2).GetMethod("listView1_ColumnClick", BindingFlags.NonPublic | BindingFlags.Instance);
             click.Invoke(form, new object[] { form, new ColumnClickEventArgs(1) });
-            Assert.Equal(new[] { "b.pdf", "a.txt" }, List(form).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "b.pdf", "a.txt" }, Names(form));
             click.Invoke(form, new object[] { form, new ColumnClickEventArgs(1) });
-            Assert.Equal(new[] { "a.txt", "b.pdf" }, List(form).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "a.txt", "b.pdf" }, Names(form));
         }
 
         /// <summary>In the program's own process, with stubs/bin (Explorer's stand-in) on PATH as tests/run sets it.</summary>
@@ -207,20 +209,22 @@ namespace Tests
         {
             Type type = typeof(Form2).Assembly.GetType("Files_1_0.Plugin");
             object plugin = Activator.CreateInstance(type);
-            Assert.Equal("true", type.GetMethod("StartApplication").Invoke(plugin, new object[] { "Files" }));
-            Form2 first = (Form2)type.GetField("form2").GetValue(plugin);
+            Func<Form2> start = () =>
+            {
+                Assert.Equal("true", type.GetMethod("StartApplication").Invoke(plugin, new object[] { "Files" }));
+                return (Form2)type.GetField("form2").GetValue(plugin);
+            };
+            Form2 first = start();
             Assert.True(first.Visible);
             first.Hide();
-            Assert.Equal("true", type.GetMethod("StartApplication").Invoke(plugin, new object[] { "Files" }));
-            Assert.Same(first, type.GetField("form2").GetValue(plugin));
+            Assert.Same(first, start());
             Assert.True(first.Visible);
             ShareFiles(first, Path.Combine(dir, "a.txt"));
             first.Close();
-            Assert.Equal("true", type.GetMethod("StartApplication").Invoke(plugin, new object[] { "Files" }));
-            Form2 second = (Form2)type.GetField("form2").GetValue(plugin);
+            Form2 second = start();
             Assert.NotSame(first, second);
             Assert.True(second.Visible);
-            Assert.Equal(new[] { "a.txt" }, List(second).Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "a.txt" }, Names(second));
             second.Close();
         }
     }
