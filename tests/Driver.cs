@@ -68,7 +68,7 @@ namespace Tests
             else if (args.Contains("signup"))
                 form.GetType().GetMethod("linkLabel1_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, null });
             else
-                Ui.Run(() => ((Button)Field(form, args.Contains("facebook") ? "Connect" : "btnValidate")).PerformClick());
+                Ui.Run(() => (args.Contains("facebook") ? (Button)Field(form, "Connect") : validate).PerformClick());
             if (args.Contains("retry"))
             {
                 password.Text = args[4];
@@ -82,9 +82,9 @@ namespace Tests
         {
             httpProxy dialog = new httpProxy();
             dialog.Show();
-            RadioButton[] choices = Ui.All(dialog).OfType<RadioButton>().ToArray();
-            choices.First(r => r.Text.StartsWith(args[1] == "none" ? "No" : args[1] == "auto" ? "Auto" : "Manual", StringComparison.OrdinalIgnoreCase)).Checked = true;
-            TextBox[] boxes = Ui.All(dialog).OfType<TextBox>().OrderBy(t => t.MaxLength).ToArray();
+            Func<httpProxy, TextBox[]> textBoxes = d => Ui.All(d).OfType<TextBox>().OrderBy(t => t.MaxLength).ToArray();
+            Ui.All(dialog).OfType<RadioButton>().First(r => r.Text.StartsWith(args[1] == "none" ? "No" : args[1] == "auto" ? "Auto" : "Manual", StringComparison.OrdinalIgnoreCase)).Checked = true;
+            TextBox[] boxes = textBoxes(dialog);
             if (args.Length > 3)
             {
                 boxes[1].Text = args[2];
@@ -94,7 +94,7 @@ namespace Tests
             Console.WriteLine("stored: " + UserActivation.getKey("HtmlProxySetting") + " " + UserActivation.getKey("HtmlProxyIP") + " " + UserActivation.getKey("HtmlProxyPort"));
             httpProxy again = new httpProxy();
             again.Show();
-            boxes = Ui.All(again).OfType<TextBox>().OrderBy(t => t.MaxLength).ToArray();
+            boxes = textBoxes(again);
             Console.WriteLine("reopened: " + Ui.All(again).OfType<RadioButton>().First(r => r.Checked).Text + " " + boxes[1].Text + " " + boxes[0].Text);
         }
 

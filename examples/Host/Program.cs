@@ -61,8 +61,9 @@ namespace Host
                     return "closed";
                 case "activate":
                     Type activation = Activation();
-                    activation.GetField("selectedProxy").SetValue(null, Setting("HtmlProxySetting"));
-                    Application.Run((Form)Activator.CreateInstance(activation, Setting("HtmlProxySetting") == "1", Setting("HtmlProxyIP"), Setting("HtmlProxyPort")));
+                    string proxy = Setting("HtmlProxySetting");
+                    activation.GetField("selectedProxy").SetValue(null, proxy);
+                    Application.Run((Form)Activator.CreateInstance(activation, proxy == "1", Setting("HtmlProxyIP"), Setting("HtmlProxyPort")));
                     return "closed";
                 default:
                     return "unknown command " + args[0];
