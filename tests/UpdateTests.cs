@@ -57,7 +57,7 @@ namespace Tests
                 File.WriteAllText(Path.Combine(served, "Downloads", file), "new " + file);
         }
 
-        string Entry(string file, string host = null) { return "{\"From\": \"http://" + (host ?? "127.0.0.1:" + port) + "/Downloads/" + file + "\", \"To\": \"/\"}"; }
+        string Entry(string file, string host = null, string to = "/") { return "{\"From\": \"http://" + (host ?? "127.0.0.1:" + port) + "/Downloads/" + file + "\", \"To\": \"" + to + "\"}"; }
 
         string Update(params string[] args) { return Child.Driver(program, null, new[] { "update" }.Concat(args).ToArray()); }
 
@@ -66,11 +66,14 @@ namespace Tests
         [Fact]
         public void ANewerVersionDownloadsEveryFileAndRecordsIt()
         {
-            Offer("[\"2.0\", " + Entry("lib.dat") + ", " + Entry("Files_1_0.dll") + "]", "lib.dat", "Files_1_0.dll");
+            string other = Path.Combine(program, "other");
+            Directory.CreateDirectory(other);
+            Offer("[\"2.0\", " + Entry("lib.dat") + ", " + Entry("Files_1_0.dll") + ", " + Entry("extra.dat", to: other) + "]", "lib.dat", "Files_1_0.dll", "extra.dat");
             Serve();
             Assert.Equal("message: Download Complete\nprogress: Download Complete\nstart: True\nversion: 2.0", Update("1.0"));
             Assert.Equal("new lib.dat", File.ReadAllText(Path.Combine(program, "lib.dat")));
             Assert.Equal("new Files_1_0.dll", File.ReadAllText(Path.Combine(program, "Files_1_0.dll")));
+            Assert.Equal(new[] { Path.Combine(other, "extra.dat") }, Directory.GetFiles(other));
             Assert.Empty(Temporary());
         }
 
@@ -115,6 +118,12 @@ namespace Tests
             Assert.StartsWith("message: Unable to download missing.dat \nError : ", Update("1.0"));
             Assert.Empty(Temporary());
             Assert.False(File.Exists(Path.Combine(program, "lib.dat")));
+            // A file that cannot be put in place (here a folder stands in its way) fails the update.
+            Directory.CreateDirectory(Path.Combine(program, "lib.dat"));
+            Offer("[\"2.0\", " + Entry("lib.dat") + "]", "lib.dat");
+            string blocked = Update("1.0");
+            Assert.StartsWith("message: Update Failed \nError : ", blocked);
+            Assert.DoesNotContain("version: 2.0", blocked);
         }
 
         [Fact]

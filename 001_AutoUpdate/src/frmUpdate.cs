@@ -32,6 +32,7 @@ namespace AutoUpdate
         }    
        public string jsonString = "";
         private bool userCanceled = false;
+        private List<string> otherTemps = new List<string>();
         public bool downloaddll = false;
         String DllUri = "http://updates.example/download/dcwindow/gsdll32.dll";
         private void btnstart_Click(object sender, EventArgs e)
@@ -107,11 +108,10 @@ namespace AutoUpdate
                 string newVersion = al[0].ToString();
                 if (newVersion.Equals(version))
                 {
-                    MessageBox.Show("No Updates Available", "GarmeNia");
-                    Application.Exit();
+                    Invoke(new MethodInvoker(() => { MessageBox.Show("No Updates Available", "GarmeNia"); Application.Exit(); }));
                     return;
                 }
-                for (int i = 1; i < al.Count; i++)
+                for (int i = 1; i < al.Count && !userCanceled; i++)
                 {
                     SortedList obj = (SortedList)al[i];
                     string uriPath = (string)obj["From"];
@@ -126,6 +126,7 @@ namespace AutoUpdate
                     else
                     {
                         saveTo = saveTo + "\\" + filename + ".tmp";
+                        otherTemps.Add(saveTo);
                     }
 
                     try
@@ -137,8 +138,7 @@ namespace AutoUpdate
 
                         e.Result = "Download Failed";
                         CommitChanges(false);
-                        MessageBox.Show("Unable to download " + filename + " \nError : " + ex.Message, "Update Failed");
-                        Application.Exit();
+                        Invoke(new MethodInvoker(() => { MessageBox.Show("Unable to download " + filename + " \nError : " + ex.Message, "Update Failed"); Application.Exit(); }));
                         return;
                     }
                 }
@@ -184,16 +184,16 @@ namespace AutoUpdate
                 using (Stream fileStream = new FileStream(saveTo, FileMode.Create, FileAccess.Write, FileShare.None))
                 {
                     int size = 0;
-                    byte[] buffer = new byte[fileSize];
+                    byte[] buffer = new byte[fileSize > 0 ? fileSize : 4096];
 
-                    while ((size = stream.Read(buffer, 0, buffer.Length)) > 0)
+                    while (!backgroundWorker1.CancellationPending && (size = stream.Read(buffer, 0, buffer.Length)) > 0)
                     {
                         fileStream.Write(buffer, 0, size);
                         totalBytesDownloaded += size;
                         double percentDouble = totalBytesDownloaded;
                         double percentDouble2 = buffer.Length;
                         double pp = percentDouble / percentDouble2;
-                        int progress = (int)(pp * 100.0);
+                        int progress = fileSize > 0 ? (int)(pp * 100.0) : 0;
                         backgroundWorker1.ReportProgress(progress, status);
                     }
                     fileStream.Close();
@@ -205,7 +205,9 @@ namespace AutoUpdate
         {
             String exeLocation = Path.GetDirectoryName(Application.ExecutablePath);
             DirectoryInfo info = new DirectoryInfo(exeLocation);
-            FileInfo[] files = info.GetFiles("*.tmp");
+            List<FileInfo> files = new List<FileInfo>(info.GetFiles("*.tmp"));
+            files.AddRange(otherTemps.FindAll(File.Exists).ConvertAll(f => new FileInfo(f)));
+            Exception failed = null;
             if (commit)
             {
 
@@ -226,13 +228,15 @@ namespace AutoUpdate
                         {
                             file.MoveTo(name);
                         }
-                        catch { }
+                        catch (Exception ex) { failed = ex; }
                     }
                     else
                     {
                         selfUpdate = true;
                     }
                 }
+                if (failed != null)
+                    throw failed;
             }
             else
             {
@@ -249,7 +253,7 @@ namespace AutoUpdate
 
         private void backgroundWorker1_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            string result = (string)e.Result;
+            string result = e.Error != null ? "Update Failed \nError : " + e.Error.Message : (string)e.Result;
             btnstart.Enabled = true;
             lblprogress.Text = result;
             MessageBox.Show(result);
@@ -304,8 +308,9 @@ namespace AutoUpdate
             {
                 Process.Start(ps);
             }
-            catch
+            catch (Exception ex)
             {
+                MessageBox.Show("Unable to start AutoUpdateFix.exe \nError : " + ex.Message, "Update Failed");
             }
         }
     }
