@@ -18,15 +18,22 @@ namespace Tests
             return Run(build, "Host.exe", environment, args);
         }
 
+        /// <summary>The example host as an ordinary user, whom a folder's rights can deny: root without its
+        /// right to read any folder.</summary>
+        public static string HostAsUser(params string[] args)
+        {
+            return Run(build, "Host.exe", null, args, Environment.UserName == "root" ? "--bounding-set=-dac_override,-dac_read_search mono " : "");
+        }
+
         /// <summary>Tests.exe's Driver, from the copy of the program's folder given.</summary>
         public static string Driver(string folder, string environment, params string[] args)
         {
             return Run(folder, "Tests.exe", environment, args);
         }
 
-        static string Run(string folder, string exe, string environment, string[] args)
+        static string Run(string folder, string exe, string environment, string[] args, string setpriv = "")
         {
-            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(folder, exe) + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
+            ProcessStartInfo start = new ProcessStartInfo(setpriv == "" ? "mono" : "setpriv", setpriv + "\"" + Path.Combine(folder, exe) + "\" " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")))
             {
                 WorkingDirectory = folder,
                 UseShellExecute = false,

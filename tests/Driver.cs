@@ -15,7 +15,7 @@ namespace Tests
     ///       closes it at the end, "cancel" at the first progress report
     ///   mono Tests.exe activate USER PASSWORD [enter|facebook|signup|retry PASSWORD2]  signs in with Validate,
     ///       Enter or Facebook, or clicks the sign-up link; "retry" then types PASSWORD2 and clicks Validate again
-    ///   mono Tests.exe open NAME                                 double-clicks that row of the Files window
+    ///   mono Tests.exe open NAME|PATH                            double-clicks that row of the Files window
     ///   mono Tests.exe proxy none|auto|manual [IP PORT]            applies a proxy setting, then reopens it
     /// </summary>
     static class Driver
@@ -98,13 +98,13 @@ namespace Tests
             Console.WriteLine("reopened: " + Ui.All(again).OfType<RadioButton>().First(r => r.Checked).Text + " " + boxes[1].Text + " " + boxes[0].Text);
         }
 
-        /// <summary>The Files window with its saved list; the row named is selected and double-clicked.</summary>
+        /// <summary>The Files window with its saved list; the first row of that name, or the row of that path, is selected and double-clicked.</summary>
         static void Open(string name)
         {
             Files_1_0.Form2 form = new Files_1_0.Form2();
             form.Show();
             ListView list = (ListView)Field(form, "listView1");
-            list.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+            list.Items.Cast<ListViewItem>().First(i => i.Text == name || i.SubItems[3].Text == name).Selected = true;
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { EventArgs.Empty });
             Console.WriteLine("window: " + (form.Visible && !form.IsDisposed));
         }

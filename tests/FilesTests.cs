@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -119,6 +120,25 @@ namespace Tests
         }
 
         [Fact]
+        public void EntriesOfTheSameNameAreToldApartByTheirPath()
+        {
+            string first = Path.Combine(dir, "a.txt"), second = Path.Combine(dir, "docs", "a.txt");
+            File.WriteAllText(second, "a2");
+            Form2 form = Open();
+            ShareFiles(form, first, second, Path.Combine(dir, "b.pdf"));
+            List(form).Items.Cast<ListViewItem>().First(i => i.SubItems[3].Text == second).Selected = true;
+            Click(form, "Remove_Click");
+            form.Close();
+            Assert.Equal(new[] { first, Path.Combine(dir, "b.pdf") }, Shared().Select(f => f.filepath).OrderBy(p => p));
+            form = Open();
+            ShareFiles(form, second);
+            File.Delete(second);
+            Click(form, "btnRefresh_Click");
+            Assert.Equal(new[] { first, Path.Combine(dir, "b.pdf") }, List(form).Items.Cast<ListViewItem>().Select(i => i.SubItems[3].Text).OrderBy(p => p));
+            form.Close();
+        }
+
+        [Fact]
         public void RefreshDropsWhatIsGone()
         {
             Form2 form = Open();
@@ -152,11 +172,13 @@ namespace Tests
         [Fact]
         public void DoubleClickOpensTheEntryInExplorer()
         {
+            string second = Path.Combine(dir, "docs", "b.pdf");
+            File.WriteAllText(second, "b2");
             Form2 form = Open();
-            ShareFiles(form, Path.Combine(dir, "b.pdf"));
+            ShareFiles(form, Path.Combine(dir, "b.pdf"), second);
             ShareFolder(form, Path.Combine(dir, "docs"));
             form.Close();
-            foreach (string name in new[] { "b.pdf", "docs" })
+            foreach (string name in new[] { "b.pdf", "docs", second })
             {
                 string shown = Child.Driver(AppDomain.CurrentDomain.BaseDirectory, null, "open", name);
                 Assert.Contains("explorer.exe opens " + Path.Combine(dir, name), shown);
@@ -187,6 +209,10 @@ namespace Tests
             string inner = Host("files", "action=x:FILELIST", "path=" + Path.Combine(dir, "docs", "deep"));
             Assert.Contains("content: {\"model\":[\"" + Path.Combine(dir, "docs", "deep") + "\",\"d.png|00kb|", inner);
             Assert.Contains("action: failure", Host("files", "action=x:FILELIST", "path=" + dir));
+            // A subfolder the user may not read is left out; its neighbours are still listed.
+            foreach (string name in new[] { "a", "k", "z" })
+                Process.Start("chmod", "000 " + Directory.CreateDirectory(Path.Combine(dir, "docs", name)).FullName).WaitForExit();
+            Assert.Contains("[\"deep\",\"d.png|00kb|", Child.HostAsUser("files", "action=x:FILELIST", "path="));
         }
 
         [Fact]
@@ -201,7 +227,9 @@ namespace Tests
                 Host("files", "action=x:FILE", "file=" + inside, "target=t1", "devicetype=pc", "mac=m").Replace(Environment.NewLine, "\n"));
             Assert.Contains("action: success", Host("files", "action=x:FILE", "file=" + Path.Combine(dir, "a.txt"), "target=t", "Shared=true"));
             foreach (string other in new[] { Path.Combine(dir, "b.pdf"), Path.Combine(dir, "docs2", "x.txt"), Path.Combine(dir, "docs", "..", "b.pdf") })
-                Assert.Contains("content: Requested file no longer exists.", Host("files", "action=x:FILE", "file=" + other, "target=t"));
+                foreach (string flag in new[] { "Shared=false", "Shared=true" })
+                    Assert.Contains("content: Requested file no longer exists.", Host("files", "action=x:FILE", "file=" + other, "target=t", flag));
+            Assert.StartsWith("action: failure\ncontent: Requested file could not be sent.\n", Host("files", "action=x:FILE", "file=" + inside).Replace(Environment.NewLine, "\n"));
         }
 
         [Fact]

@@ -73,9 +73,7 @@ namespace Files_1_0
 
                     BinaryFormatter converter = new BinaryFormatter();
                     Console.WriteLine("Writing files Information");
-                    // Serializes the static instance; if deSerlizeList found no file, filelist is
-                    // still null here.
-                    converter.Serialize(fStream, filelist);
+                    converter.Serialize(fStream, this);
                     fStream.Close();
             }
         }                

@@ -161,8 +161,7 @@ namespace Files_1_0
 
         }
         /// <summary>
-        /// Opens Explorer on each selected entry's path, looking the entry up by display name; with
-        /// two entries of the same name, the first one found is used.
+        /// Opens Explorer on each selected entry's path, looking the entry up by the row's path.
         /// </summary>
         private void open_in_explorer(object sender, EventArgs e)
         {
@@ -171,7 +170,7 @@ namespace Files_1_0
             {
                 foreach (FileitemModel fileinfo in FileList.getInstance.sharedfiles)
                 {
-                    if (fileinfo.filename == item.Text)
+                    if (fileinfo.filepath == item.SubItems[3].Text)
                     {
                         System.Diagnostics.Process.Start("explorer.exe", fileinfo.filepath);
                         break;
@@ -193,12 +192,12 @@ namespace Files_1_0
                 {
                     listView1.Items.Remove(item);
 
-                    // Matches by display name, so an entry whose name another entry shares may be
-                    // the one removed. The break is required: removing from the list being
-                    // enumerated would throw on the next step.
+                    // Matches by the row's path, so of two entries with one name the row's own is
+                    // removed. The break is required: removing from the list being enumerated
+                    // would throw on the next step.
                     foreach (FileitemModel fileinfo in FileList.getInstance.sharedfiles)
                     {
-                        if (fileinfo.filename == item.Text)
+                        if (fileinfo.filepath == item.SubItems[3].Text)
                         {
                             FileList.getInstance.presentfilecount = FileList.getInstance.presentfilecount - fileinfo.no_of_files;
                             FileList.getInstance.sharedfiles.Remove(fileinfo);
@@ -338,7 +337,7 @@ namespace Files_1_0
                 {
                     foreach (FileitemModel fileinfo in FileList.getInstance.sharedfiles)
                     {
-                        if (fileinfo.filename == item.Text)
+                        if (fileinfo.filepath == item.SubItems[3].Text)
                         {
                             if (!fileinfo.filetype.Equals("folder"))
                             {
@@ -359,7 +358,7 @@ namespace Files_1_0
                                     FileList.getInstance.sharedfiles.Remove(fileinfo);
                                 }
                             }
-                            // Stops after the first entry whose name matches, so removing from
+                            // Stops after the entry whose path matches, so removing from
                             // sharedfiles inside the loop is never followed by another enumeration
                             // step.
                             break;

@@ -11,8 +11,8 @@ namespace Files_1_0
     class GarmeNiaResponse
     {
         /// <summary>
-        /// Case-sensitive substring test on the stored paths; returns the strings "true" or
-        /// "false".
+        /// Whether the path is a shared item or lies under one (isInsideSharedItem); returns the
+        /// strings "true" or "false".
         /// </summary>
         public static string checkForSharedFile(string initial)
         {
@@ -31,12 +31,7 @@ namespace Files_1_0
             if (FileList.getInstance.sharedfiles.Capacity == 0)
                 FileList.getInstance.deSerlizeList();
 
-            foreach (FileitemModel item in FileList.getInstance.sharedfiles)
-            {
-                if(initial.Contains(item.filepath)) 
-                    return "true";
-            }
-           return "false";
+           return isInsideSharedItem(initial) ? "true" : "false";
             
         }
         /// <summary>

@@ -92,7 +92,14 @@ namespace Files_1_0
                     }
                 }
                 catch (Exception ex)
-                { }
+                {
+                    returnstrval.Clear();
+                    returnstrval.Add("action", "failure");
+                    returnstrval.Add("content", "Requested file could not be sent.");
+                    returnstrval.Add("log-msg", "Unable to Fetch File");
+                    returnstrval.Add("log-reason", ex.Message);
+                    returnstrval.Add("type", "string");
+                }
               
                
             }

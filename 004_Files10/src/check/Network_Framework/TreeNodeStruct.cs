@@ -49,14 +49,20 @@ namespace check.Network_Framework
         try
         {
             int lvl = this.level + 1;
-            // An access error in any subfolder ends this loop and drops the remaining subfolders.
+            // A subfolder that cannot be read is left out; the loop goes on with the others.
             foreach (DirectoryInfo d in o.GetDirectories())
             {
                 if (this.level < 3)
                 {
-
+                    try
+                    {
                     TreeNodeStruct tn = new TreeNodeStruct(d, lvl);
                        this.child.Add(tn);    
+                    }
+                    catch (Exception e)
+                    {
+                        Console.WriteLine("Exception in treenode : " + e);
+                    }
                 }
             }
         }
