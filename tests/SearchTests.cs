@@ -49,6 +49,7 @@ namespace Tests
         public void EachCategoryListsItsMatchesNewestFirst()
         {
             Assert.Equal(new[] { Entry(Path.Combine("mail", "m1.eml"), 7, kind: "e-mail"), Entry("tax-clip.avi", 6), Entry("Tax-photo.JPG", 4), Entry("tax report.mp3", 3), Entry("report.txt", 2) }, Found("tax report", "All"));
+            Assert.Equal(Found("tax report", "All"), Found(" tax  report ", "All"));
             Assert.Equal(new[] { Entry("tax.pdf", 5, "4 KB"), Entry("report.txt", 2), Entry("obrien.doc", 1) }, Found("tax", "Documents"));
             Assert.Equal(new[] { Entry(Path.Combine("mail", "m1.eml"), 7, kind: "e-mail") }, Found("REPORT", "mails"));
             Assert.Equal(new[] { Entry("tax report.mp3", 3) }, Found("tax", "Music"));
@@ -66,6 +67,8 @@ namespace Tests
         {
             Assert.Equal("failureSearch result - No file found.", search.searchString("nowhere", "All"));
             Assert.Equal("failure Invalid argument...", search.searchString("", "All"));
+            Assert.Equal("failure Invalid argument...", search.searchString("   ", "All"));
+            Assert.Equal("failure Object reference not set to an instance of an object", search.searchString("tax", null));
             Assert.Equal("failure Error Please check the content", search.searchString("tax", "Books"));
             Environment.SetEnvironmentVariable("SEARCH_INDEX", Path.Combine(index, "missing"));
             Assert.StartsWith("failureMicrosoft Desktop Search Software is not installed", search.searchString("tax", "All"));

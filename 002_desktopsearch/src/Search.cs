@@ -38,14 +38,14 @@ namespace desktopsearch
 
             try
             {
-                if (!(dSearchString.Length == 0))
+                if (!(dSearchString.Trim(' ').Length == 0))
                 {
                     // Doubling single quotes keeps a quote inside a term from ending the SQL
                     // string literal, e.g. O'Brien becomes O''Brien.
                     dSearchString = dSearchString.Trim(' ').Replace("'", "''");
                     // Each space-separated word gets its own Contains clause joined by AND, so
-                    // every word must match, e.g. "tax report" gives two clauses.
-                    termarray = dSearchString.Split(' ');
+                    // every word must match, e.g. "tax report" gives two clauses, and so does "tax  report".
+                    termarray = dSearchString.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                     CSearchManager cSearchManager = new CSearchManager();
                     CSearchCatalogManager cSearchCatelogManager = cSearchManager.GetCatalog("SystemIndex");
@@ -86,7 +86,7 @@ namespace desktopsearch
 
                         // This is one Contains clause with OR between the quoted extensions, so an
                         // item must also match one of these types, on top of every search word.
-                        cSearchQueryHelper.QueryWhereRestrictions += " AND Contains(System.ItemType,'\"" + ".doc" + "\" OR \"" + ".docx" + "\" OR \"" + ".log" + "\" OR \"" + ".pages" + "\" OR \"" + ".wpd" + "\" OR \"" + ".wps" + "\" OR \"" + ".accdb" + "\" OR \"" + ".blg" + "\" OR \"" + ".csv" + "\" OR \"" + ".dat" + "\" OR \"" + ".db" + "\" OR \"" + ".dwg" + "\" OR \"" + ".dxf" + "\" OR \"" + ".efx" + "\" OR \"" + ".mdb" + "\" OR \"" + ".pdb" + "\" OR \"" + ".pdf" + "\" OR \"" + ".txt" + "\" OR \"" + ".rtf" + "\" OR \"" + ".ppt" + "\" OR \"" + ".xls" + "\" OR \"" + ".xlsx" + "\" OR \"" + ".odt" + "\" OR \"" + ".pps" + "\" OR \"" + ".pptx" + "\" OR \"" + ".sdf" + "\" OR \"" + ".sdb" + "\" OR \"" + ".sql" + "\" OR \"" + ".vcf" + "\" OR \"" + ".wks" + "\" OR \"" + ".xml" + "\" OR \"" + "\" OR \"" + "\" OR \"" + "\" OR \"" + "\"') ";
+                        cSearchQueryHelper.QueryWhereRestrictions += " AND Contains(System.ItemType,'\"" + ".doc" + "\" OR \"" + ".docx" + "\" OR \"" + ".log" + "\" OR \"" + ".pages" + "\" OR \"" + ".wpd" + "\" OR \"" + ".wps" + "\" OR \"" + ".accdb" + "\" OR \"" + ".blg" + "\" OR \"" + ".csv" + "\" OR \"" + ".dat" + "\" OR \"" + ".db" + "\" OR \"" + ".dwg" + "\" OR \"" + ".dxf" + "\" OR \"" + ".efx" + "\" OR \"" + ".mdb" + "\" OR \"" + ".pdb" + "\" OR \"" + ".pdf" + "\" OR \"" + ".txt" + "\" OR \"" + ".rtf" + "\" OR \"" + ".ppt" + "\" OR \"" + ".xls" + "\" OR \"" + ".xlsx" + "\" OR \"" + ".odt" + "\" OR \"" + ".pps" + "\" OR \"" + ".pptx" + "\" OR \"" + ".sdf" + "\" OR \"" + ".sdb" + "\" OR \"" + ".sql" + "\" OR \"" + ".vcf" + "\" OR \"" + ".wks" + "\" OR \"" + ".xml" + "\"') ";
                     }
 
                     else if ((dFileorContent.Equals("Mails", StringComparison.OrdinalIgnoreCase)))
@@ -148,17 +148,17 @@ namespace desktopsearch
                     string strSQLQuery = cSearchQueryHelper.GenerateSQLFromUserQuery(userQuery);
 
                     //Get the connection to MSSearch
-                    OleDbConnection mConnection = 
+                    using OleDbConnection mConnection = 
                         new OleDbConnection(cSearchQueryHelper.ConnectionString);
 
                     //Open a connection
                     mConnection.Open();
 
                     //Create an OLEDB command object
-                    OleDbCommand mCommand = new OleDbCommand(strSQLQuery, mConnection);
+                    using OleDbCommand mCommand = new OleDbCommand(strSQLQuery, mConnection);
 
                     //Execute command and fetch results using reader
-                    OleDbDataReader mReader = mCommand.ExecuteReader();
+                    using OleDbDataReader mReader = mCommand.ExecuteReader();
 
                     int cnt = 0;
                     string jsonString = "";
@@ -244,11 +244,15 @@ namespace desktopsearch
                  }
                 else return "failure Invalid argument...";
             }
+            catch (System.Runtime.InteropServices.COMException)
+            {
+                // The search components cannot be had.
+                return "failureMicrosoft Desktop Search Software is not installed on Client PC. Please install it to use this Application.";
+            }
             catch (Exception e)
             {
-                // Any exception in the try ends here with this one message, including one caused
-                // by a null argument or a failed query.
-                return "failureMicrosoft Desktop Search Software is not installed on Client PC. Please install it to use this Application.";
+                // Any other error, such as a null argument or a failed query, says what it is.
+                return "failure " + e.Message;
             }
         }
     }

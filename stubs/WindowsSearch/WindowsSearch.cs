@@ -1,10 +1,12 @@
 // Stand-in for Windows Search (Microsoft.Search.Interop) and for the OleDb provider through which its index is
 // read (System.Data.OleDb), neither of which is on this machine: only the members desktopsearch calls. The
 // index is the files under the folder named by the environment variable SEARCH_INDEX; without that folder the
-// catalog cannot be had, as when Windows Search is not installed. Running the generated SQL applies what it
-// says: every Contains(*, 'word') (in the file's name or text, ignoring case), the scope ('file:' for files,
-// 'mapi:' for the mail store's items: .eml, .vcf and .ics files), Contains(System.ItemType, ...) against the
-// extension, TOP and ORDER BY System.ItemDate DESC. The four columns are the path, size, date and item type text.
+// catalog cannot be had (a COMException), as when Windows Search is not installed. Running the generated SQL
+// refuses an empty term or quoted type, and applies what it says: every Contains(*, 'word') (in the file's
+// name or text, ignoring case), the scope ('file:' for files, 'mapi:' for the mail store's items: .eml, .vcf
+// and .ics files), Contains(System.ItemType, ...) against the extension, TOP and ORDER BY System.ItemDate
+// DESC. The four columns are the path, size, date and item type text. Connection, command and reader are
+// IDisposable, as the real ones are.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +21,7 @@ namespace Microsoft.Search.Interop
         {
             string folder = Environment.GetEnvironmentVariable("SEARCH_INDEX");
             if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder))
-                throw new InvalidOperationException("No search index: set SEARCH_INDEX to an existing folder.");
+                throw new System.Runtime.InteropServices.COMException("No search index: set SEARCH_INDEX to an existing folder.");
             return new CSearchCatalogManager { folder = folder };
         }
     }
@@ -52,7 +54,7 @@ namespace Microsoft.Search.Interop
 
 namespace System.Data.OleDb
 {
-    public class OleDbConnection
+    public class OleDbConnection : IDisposable
     {
         internal readonly string folder;
 
@@ -68,9 +70,11 @@ namespace System.Data.OleDb
         }
 
         public void Close() { }
+
+        public void Dispose() { Close(); }
     }
 
-    public class OleDbCommand
+    public class OleDbCommand : IDisposable
     {
         readonly string sql;
         readonly OleDbConnection connection;
@@ -90,7 +94,9 @@ namespace System.Data.OleDb
             string scope = Regex.Match(sql, @"scope='(\w+:)'").Groups[1].Value;
             string[] words = Regex.Matches(sql, @"Contains\(\*,\s*'((?:[^']|'')*)'\)").Cast<Match>().Select(m => m.Groups[1].Value.Replace("''", "'")).ToArray();
             Match typeClause = Regex.Match(sql, @"Contains\(System\.ItemType,\s*'([^']*)'\)");
-            string[] types = Regex.Matches(typeClause.Groups[1].Value, "\"([^\"]+)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            string[] types = Regex.Matches(typeClause.Groups[1].Value, "\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            if (words.Contains("") || types.Contains(""))
+                throw new InvalidOperationException("The query is not valid: a full-text condition has an empty term.");
             IEnumerable<FileInfo> items = new DirectoryInfo(connection.folder).GetFiles("*", SearchOption.AllDirectories)
                 .Where(f => scope == "" || (scope == "mapi:") == mailItems.ContainsKey(f.Extension))
                 .Where(f => !typeClause.Success || types.Contains(f.Extension, StringComparer.OrdinalIgnoreCase))
@@ -103,6 +109,8 @@ namespace System.Data.OleDb
             return new OleDbDataReader(items.Select(f => new object[] { f.FullName, f.Length, f.LastWriteTime, TypeText(f) }).ToList());
         }
 
+        public void Dispose() { }
+
         static string TypeText(FileInfo file)
         {
             string text;
@@ -110,7 +118,7 @@ namespace System.Data.OleDb
         }
     }
 
-    public class OleDbDataReader
+    public class OleDbDataReader : IDisposable
     {
         readonly List<object[]> rows;
         int row = -1;
@@ -124,5 +132,7 @@ namespace System.Data.OleDb
         public object GetValue(int column) { return rows[row][column]; }
 
         public void Close() { }
+
+        public void Dispose() { Close(); }
     }
 }
