@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -61,6 +62,13 @@ namespace Tests
             before = Directory.GetFiles(pdfs);
             Assert.Equal(new[] { "success" }, Ui.Run(() => Ui.Click(window, "Print")));
             Assert.Equal("841 595", MediaBox(NewPdfs(before, 1).Single()));
+            // A printer other than the default one: the job goes to that printer's queue.
+            controls.OfType<ComboBox>().First(c => c.Items.Contains("PDF")).Text = "PDF2";
+            before = Directory.GetFiles(pdfs);
+            Assert.Equal(new[] { "success" }, Ui.Run(() => Ui.Click(window, "Print")));
+            NewPdfs(before, 1);
+            Process jobs = Process.Start(new ProcessStartInfo("lpstat", "-W completed -o PDF2") { UseShellExecute = false, RedirectStandardOutput = true });
+            Assert.Contains("PDF2-", jobs.StandardOutput.ReadToEnd());
             window.Close();
         }
 
@@ -107,7 +115,7 @@ namespace Tests
         public void PrintersAndOptionsAreListedAsJson()
         {
             string[] lines = Child.Host(null, "printers").Split('\n').Select(l => l.Trim()).ToArray();
-            Assert.Contains("[[\"PDF\",\"printer.png\",\"Printer\",{\"PrinterID\":\"PDF\"}]]", lines);
+            Assert.Contains("[[\"PDF\",\"printer.png\",\"Printer\",{\"PrinterID\":\"PDF\"}],[\"PDF2\",\"printer.png\",\"Printer\",{\"PrinterID\":\"PDF2\"}]]", lines);
             Assert.Contains("{\"model\":[[\"Form View\",[\"Printer Options\",[\"layout\",{\"OPTION\":{\"1\":\"Landscape\",\"2\":\"Portrait\"}},\"Page Layout\",\"10\",\"Portrait\"],[\"copies\",\"NUMBER\",\"No. of Copies\",\"5\",\"1\"]]]]}", lines);
             Assert.EndsWith("failurePrinter(s) not available.", Child.Host("CUPS_SERVER=127.0.0.1:9", "printers").Split('\n')[1].Trim());
         }
@@ -126,6 +134,7 @@ namespace Tests
         public void RefreshPrintSettingAcceptsOnlyAPrinterThatIsHere()
         {
             PrinterClass printer = new PrinterClass();
+            Assert.Equal("PDF", PrinterClass.DefaultPrinterName());
             printer.PrinterName = "PDF";
             Assert.True(printer.refreshPrintSetting());
             // Mono's PrinterSettings takes an unknown name, then throws from loading its settings.

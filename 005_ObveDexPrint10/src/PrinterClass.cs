@@ -200,10 +200,6 @@ namespace ObveDex.Print_1_0
             {
                 returnStr = "";
             }
-            finally
-            {
-                oPS = null;
-            }
             return returnStr;
         }
          #endregion DefaultPrinterName()
@@ -472,7 +468,8 @@ namespace ObveDex.Print_1_0
                  for (int i = 1; i <= Convert.ToInt32(para["Copies"].ToString());i++ )
 		{
 
-                 PrintDocument pd = new PrintDocument();
+                 using PrintDocument pd = new PrintDocument();
+                 pd.PrinterSettings.PrinterName = para["PrinterName"].ToString();
                
 
                     if (para["Layout"].ToString().Equals("Landscape"))
@@ -486,6 +483,7 @@ namespace ObveDex.Print_1_0
                     photo = Image.FromFile(para["FileName"].ToString());
 
                     pd.Print();
+                    photo.Dispose();
                 
                 }
                 return "success";

@@ -90,7 +90,7 @@ namespace ObveDex.Print_1_0
             }
             // FileMode.Create truncates an existing file, so each save replaces the previous
             // contents.
-            Stream TestFileStream = File.Open(path + @"\garmenia\\Print_1_0\\SharedPrinterInfo.osl", FileMode.Create);
+            using Stream TestFileStream = File.Open(path + @"\garmenia\\Print_1_0\\SharedPrinterInfo.osl", FileMode.Create);
             DataContractSerializer serializer = CreateSerializer();
             Console.WriteLine("Writing files Information");
             // Writes the shared instance, whichever object this is called on.
