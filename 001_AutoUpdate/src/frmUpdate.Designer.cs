@@ -115,7 +115,7 @@ namespace AutoUpdate
             this.Name = "frmUpdate";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Downloading Updates for GarmeNia";
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.frmUpdate_Load);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmUpdate_FormClosing);
             this.gbx_expire_pn.ResumeLayout(false);
             this.gbx_expire_pn.PerformLayout();

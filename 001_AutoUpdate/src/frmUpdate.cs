@@ -25,7 +25,7 @@ namespace AutoUpdate
             InitializeComponent();
             downloaddll = _downloaddll; 
         }
-        private void Form1_Load(object sender, EventArgs e)
+        private void frmUpdate_Load(object sender, EventArgs e)
         {
             backgroundWorker1.WorkerReportsProgress = true;
             backgroundWorker1.WorkerSupportsCancellation = true;
@@ -99,25 +99,25 @@ namespace AutoUpdate
             }
             else
             {
-                ArrayList al = Procurios.Public.JSON.JsonDecode(jsonString) as ArrayList;
-                if (al == null)
+                ArrayList updateInfo = Procurios.Public.JSON.JsonDecode(jsonString) as ArrayList;
+                if (updateInfo == null)
                 {
                     e.Result = "Unable to get update information, please try again.";
                     return;
                 }
-                string newVersion = al[0].ToString();
+                string newVersion = updateInfo[0].ToString();
                 if (newVersion.Equals(version))
                 {
                     Invoke(new MethodInvoker(() => { MessageBox.Show("No Updates Available", "GarmeNia"); Application.Exit(); }));
                     return;
                 }
-                for (int i = 1; i < al.Count && !userCanceled; i++)
+                for (int i = 1; i < updateInfo.Count && !userCanceled; i++)
                 {
-                    SortedList obj = (SortedList)al[i];
-                    string uriPath = (string)obj["From"];
+                    SortedList entry = (SortedList)updateInfo[i];
+                    string uriPath = (string)entry["From"];
                     string filename = Path.GetFileName(uriPath);
-                    string saveTo = (string)obj["To"];
-                    string status = string.Format("Downloading {0} of {1}", i, al.Count - 1);
+                    string saveTo = (string)entry["To"];
+                    string status = string.Format("Downloading {0} of {1}", i, updateInfo.Count - 1);
 
                     if (saveTo.Equals("/"))
                     {
@@ -190,10 +190,7 @@ namespace AutoUpdate
                     {
                         fileStream.Write(buffer, 0, size);
                         totalBytesDownloaded += size;
-                        double percentDouble = totalBytesDownloaded;
-                        double percentDouble2 = buffer.Length;
-                        double pp = percentDouble / percentDouble2;
-                        int progress = fileSize > 0 ? (int)(pp * 100.0) : 0;
+                        int progress = fileSize > 0 ? (int)((double)totalBytesDownloaded / buffer.Length * 100.0) : 0;
                         backgroundWorker1.ReportProgress(progress, status);
                     }
                     fileStream.Close();
