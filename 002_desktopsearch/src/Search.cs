@@ -48,8 +48,8 @@ namespace desktopsearch
                     termarray = dSearchString.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
                     CSearchManager cSearchManager = new CSearchManager();
-                    CSearchCatalogManager cSearchCatelogManager = cSearchManager.GetCatalog("SystemIndex");
-                    CSearchQueryHelper cSearchQueryHelper = cSearchCatelogManager.GetQueryHelper();
+                    CSearchCatalogManager cSearchCatalogManager = cSearchManager.GetCatalog("SystemIndex");
+                    CSearchQueryHelper cSearchQueryHelper = cSearchCatalogManager.GetQueryHelper();
      
                     cSearchQueryHelper.QuerySelectColumns = "System.ItemPathDisplay,System.Size,System.ItemDate,System.ItemTypeText";
 
@@ -161,7 +161,6 @@ namespace desktopsearch
                     using OleDbDataReader mReader = mCommand.ExecuteReader();
 
                     int cnt = 0;
-                    string jsonString = "";
                     ArrayList fileArrayList = new ArrayList();
                     
                     while (mReader.Read())
@@ -239,8 +238,7 @@ namespace desktopsearch
 
                     // Each element passed here is one pipe-joined string, not a structure with
                     // separate fields.
-                    jsonString = JSON.JsonEncode(fileArrayList);
-                    return jsonString;
+                    return JSON.JsonEncode(fileArrayList);
                  }
                 else return "failure Invalid argument...";
             }
