@@ -10,7 +10,6 @@ namespace GarmeNia.Activation
     using System.Diagnostics;
     using System.Net.NetworkInformation;
     using System.Net.Sockets;
-    using System;
 
     public class UserActivation : System.Windows.Forms.Form
     {
@@ -44,7 +43,7 @@ namespace GarmeNia.Activation
         private System.Windows.Forms.LinkLabel linkLabel1;
         private System.Windows.Forms.Button Connect;
         private System.Windows.Forms.Button btnValidate;
-        private System.Windows.Forms.GroupBox N;
+        private System.Windows.Forms.GroupBox groupBoxSignIn;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.Button btnProxySetting;
 
@@ -284,7 +283,7 @@ namespace GarmeNia.Activation
 
         }
 
-        private void groupBox1_Enter(object sender, EventArgs e)
+        private void groupBoxSignIn_Enter(object sender, EventArgs e)
         {
 
         }
@@ -309,13 +308,13 @@ namespace GarmeNia.Activation
         /// The server base address is read from the "path" registry value. Requests go to that
         /// value followed by REGFORMURL.
         /// </summary>
-        private void Register_Load(object sender, EventArgs e)
+        private void UserActivation_Load(object sender, EventArgs e)
         {
             btnProxySetting.Visible=_appClose;
             rootPath = getKey("path");
         }
 
-        private void Register_FormClosing(object sender, FormClosingEventArgs e)
+        private void UserActivation_FormClosing(object sender, FormClosingEventArgs e)
         {
             // Closing the window, not just a successful sign-in, ends the application when
             // _appClose is true.
@@ -334,7 +333,7 @@ namespace GarmeNia.Activation
 
         public static string selectedProxy = "";
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnProxySetting_Click(object sender, EventArgs e)
         {
             httpProxy h = new httpProxy();
             h.ShowDialog();
@@ -365,12 +364,12 @@ namespace GarmeNia.Activation
             this.Password_text = new System.Windows.Forms.TextBox();
             this.Username_text = new System.Windows.Forms.TextBox();
             this.label2 = new System.Windows.Forms.Label();
-            this.N = new System.Windows.Forms.GroupBox();
+            this.groupBoxSignIn = new System.Windows.Forms.GroupBox();
             this.btnProxySetting = new System.Windows.Forms.Button();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this.Connect = new System.Windows.Forms.Button();
             this.pictureBox1 = new System.Windows.Forms.PictureBox();
-            this.N.SuspendLayout();
+            this.groupBoxSignIn.SuspendLayout();
             this.groupBox1.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
             this.SuspendLayout();
@@ -436,22 +435,22 @@ namespace GarmeNia.Activation
             this.label2.TabIndex = 0;
             this.label2.Text = "Username";
             // 
-            // N
+            // groupBoxSignIn
             // 
-            this.N.Controls.Add(this.btnProxySetting);
-            this.N.Controls.Add(this.label2);
-            this.N.Controls.Add(this.Username_text);
-            this.N.Controls.Add(this.linkLabel1);
-            this.N.Controls.Add(this.btnValidate);
-            this.N.Controls.Add(this.label4);
-            this.N.Controls.Add(this.Password_text);
-            this.N.Location = new System.Drawing.Point(16, 66);
-            this.N.Name = "N";
-            this.N.Size = new System.Drawing.Size(374, 216);
-            this.N.TabIndex = 6;
-            this.N.TabStop = false;
-            this.N.Text = "Sign In";
-            this.N.Enter += new System.EventHandler(this.groupBox1_Enter);
+            this.groupBoxSignIn.Controls.Add(this.btnProxySetting);
+            this.groupBoxSignIn.Controls.Add(this.label2);
+            this.groupBoxSignIn.Controls.Add(this.Username_text);
+            this.groupBoxSignIn.Controls.Add(this.linkLabel1);
+            this.groupBoxSignIn.Controls.Add(this.btnValidate);
+            this.groupBoxSignIn.Controls.Add(this.label4);
+            this.groupBoxSignIn.Controls.Add(this.Password_text);
+            this.groupBoxSignIn.Location = new System.Drawing.Point(16, 66);
+            this.groupBoxSignIn.Name = "groupBoxSignIn";
+            this.groupBoxSignIn.Size = new System.Drawing.Size(374, 216);
+            this.groupBoxSignIn.TabIndex = 6;
+            this.groupBoxSignIn.TabStop = false;
+            this.groupBoxSignIn.Text = "Sign In";
+            this.groupBoxSignIn.Enter += new System.EventHandler(this.groupBoxSignIn_Enter);
             // 
             // btnProxySetting
             // 
@@ -461,7 +460,7 @@ namespace GarmeNia.Activation
             this.btnProxySetting.TabIndex = 7;
             this.btnProxySetting.Text = "Setting";
             this.btnProxySetting.UseVisualStyleBackColor = true;
-            this.btnProxySetting.Click += new System.EventHandler(this.button1_Click);
+            this.btnProxySetting.Click += new System.EventHandler(this.btnProxySetting_Click);
             // 
             // groupBox1
             // 
@@ -500,7 +499,7 @@ namespace GarmeNia.Activation
             this.BackColor = System.Drawing.Color.White;
             this.ClientSize = new System.Drawing.Size(408, 384);
             this.Controls.Add(this.groupBox1);
-            this.Controls.Add(this.N);
+            this.Controls.Add(this.groupBoxSignIn);
             this.Controls.Add(this.pictureBox1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
@@ -509,10 +508,10 @@ namespace GarmeNia.Activation
             this.Name = "UserActivation";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "Garmenia";
-            this.Load += new System.EventHandler(this.Register_Load);
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.Register_FormClosing);
-            this.N.ResumeLayout(false);
-            this.N.PerformLayout();
+            this.Load += new System.EventHandler(this.UserActivation_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.UserActivation_FormClosing);
+            this.groupBoxSignIn.ResumeLayout(false);
+            this.groupBoxSignIn.PerformLayout();
             this.groupBox1.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
             this.ResumeLayout(false);

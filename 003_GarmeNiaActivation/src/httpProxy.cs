@@ -139,7 +139,7 @@ namespace GarmeNia.Activation
             this.groupBox7.SuspendLayout();
             this.SuspendLayout();
 
-            // groupBox6 GroupBox Initialization Start
+            // groupBox6
             this.groupBox6.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.groupBox6.Controls.Add(this.radautoproxy);
             this.groupBox6.Controls.Add(this.btnProxyHelp);
@@ -156,16 +156,15 @@ namespace GarmeNia.Activation
             this.groupBox6.TabStop = false;
             this.groupBox6.Text = "Proxy Setting";
 
-            // btnProxyHelp Button Initialization Start
+            // btnProxyHelp
             this.btnProxyHelp.Location = new Point(282, 165);
             this.btnProxyHelp.Name = "btnProxyHelp";
             this.btnProxyHelp.Size = new Size(93, 26);
             this.btnProxyHelp.TabIndex = 13;
             this.btnProxyHelp.Text = "Help";
             this.btnProxyHelp.UseVisualStyleBackColor = true;
-            // btnProxyHelp Button Initialization End
             
-            // groupBox7 GroupBox Initialization Start
+            // groupBox7
             this.groupBox7.Controls.Add(this.label10);
             this.groupBox7.Controls.Add(this.txtproxyport);
             this.groupBox7.Controls.Add(this.label11);
@@ -176,16 +175,15 @@ namespace GarmeNia.Activation
             this.groupBox7.TabIndex = 12;
             this.groupBox7.TabStop = false;
             
-            // label10 Label Initialization Start
+            // label10
             this.label10.AutoSize = true;
             this.label10.Location = new Point(230, 19);
             this.label10.Name = "label10";
             this.label10.Size = new Size(30, 14);
             this.label10.TabIndex = 9;
             this.label10.Text = "Port";
-            // label10 Label Initialization End
             
-            // txtproxyport TextBox Initialization Start
+            // txtproxyport
             this.txtproxyport.Enabled = false;
             this.txtproxyport.Location = new Point(269, 16);
             this.txtproxyport.MaxLength = 5;
@@ -193,28 +191,24 @@ namespace GarmeNia.Activation
             this.txtproxyport.Size = new Size(49, 20);
             this.txtproxyport.TabIndex = 8;
             this.txtproxyport.KeyPress += txtproxyport_KeyPress;
-            // txtproxyport TextBox Initialization End
             
-            // label11 Label Initialization Start
+            // label11
             this.label11.AutoSize = true;
             this.label11.Location = new Point(13, 18);
             this.label11.Name = "label11";
             this.label11.Size = new Size(69, 14);
             this.label11.TabIndex = 7;
             this.label11.Text = "HTTP Proxy";
-            // label11 Label Initialization End
             
-            // txtproxyip TextBox Initialization Start
+            // txtproxyip
             this.txtproxyip.Enabled = false;
             this.txtproxyip.Location = new Point(83, 15);
             this.txtproxyip.MaxLength = 15;
             this.txtproxyip.Name = "txtproxyip";
             this.txtproxyip.Size = new Size(136, 20);
             this.txtproxyip.TabIndex = 6;
-            // txtproxyip TextBox Initialization End
-            // groupBox7 GroupBox Initialization End
             
-            // btnProxyCancel Button Initialization Start
+            // btnProxyCancel
             this.btnProxyCancel.DialogResult = DialogResult.Cancel;
             this.btnProxyCancel.Location = new Point(167, 165);
             this.btnProxyCancel.Name = "btnProxyCancel";
@@ -222,9 +216,8 @@ namespace GarmeNia.Activation
             this.btnProxyCancel.TabIndex = 7;
             this.btnProxyCancel.Text = "Cancel";
             this.btnProxyCancel.UseVisualStyleBackColor = true;
-            // btnProxyCancel Button Initialization End
             
-            // btnApplyProxy Button Initialization Start
+            // btnApplyProxy
             this.btnApplyProxy.Location = new Point(60, 165);
             this.btnApplyProxy.Name = "btnApplyProxy";
             this.btnApplyProxy.Size = new Size(93, 26);
@@ -232,9 +225,8 @@ namespace GarmeNia.Activation
             this.btnApplyProxy.Text = "Apply";
             this.btnApplyProxy.UseVisualStyleBackColor = true;
             this.btnApplyProxy.Click += btnApplyProxy_Click;
-            // btnApplyProxy Button Initialization End
             
-            // radManualProxy RadioButton Initialization Start
+            // radManualProxy
             this.radManualProxy.AutoSize = true;
             this.radManualProxy.Location = new Point(55, 69);
             this.radManualProxy.Name = "radManualProxy";
@@ -244,9 +236,8 @@ namespace GarmeNia.Activation
             this.radManualProxy.Text = "Manual Proxy Configuration";
             this.radManualProxy.UseVisualStyleBackColor = true;
             this.radManualProxy.CheckedChanged += radManualProxy_CheckedChanged;
-            // radManualProxy RadioButton Initialization End
             
-            // radNoProxy RadioButton Initialization Start
+            // radNoProxy
             this.radNoProxy.AutoSize = true;
             this.radNoProxy.Checked = true;
             this.radNoProxy.Location = new Point(55, 28);
@@ -257,9 +248,8 @@ namespace GarmeNia.Activation
             this.radNoProxy.Tag = "0";
             this.radNoProxy.Text = "No Proxy";
             this.radNoProxy.UseVisualStyleBackColor = true;
-            // radNoProxy RadioButton Initialization End
             
-            // radautoproxy RadioButton Initialization Start
+            // radautoproxy
             this.radautoproxy.AutoSize = true;
             this.radautoproxy.Location = new Point(55, 48);
             this.radautoproxy.Name = "radautoproxy";
@@ -268,10 +258,8 @@ namespace GarmeNia.Activation
             this.radautoproxy.Tag = "0";
             this.radautoproxy.Text = "Auto-detect proxy settings";
             this.radautoproxy.UseVisualStyleBackColor = true;
-            // radautoproxy RadioButton Initialization End
-            // groupBox6 GroupBox Initialization End
             
-            // httpProxy Form Initialization Start
+            // httpProxy
             this.AutoScaleDimensions = new SizeF(6f, 13f);
             this.AutoScaleMode = AutoScaleMode.Font;
             this.BackColor = Color.White;
@@ -289,7 +277,6 @@ namespace GarmeNia.Activation
             this.groupBox7.ResumeLayout(false);
             this.groupBox7.PerformLayout();
             this.ResumeLayout(false);
-            // httpProxy Form Initialization End
         }
 
         /// <summary>
