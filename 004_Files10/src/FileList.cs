@@ -58,17 +58,17 @@ namespace Files_1_0
             info.AddValue("sharedfiles", _sharedfiles);
             info.AddValue("filecount", _presentfilecount);
         }
-        public void serlizeList()
+        public void serializeList()
         {
             // To write a particular serialized object into the file.
-            string strappdata = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData).ToString();
+            string strappdata = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
             // The directory that is checked and created here differs from the path that is opened
             // for writing below.
-            if (!Directory.Exists(strappdata + "\\garmenia\\Files_1_0"))
+            if (!Directory.Exists(strappdata + GarmeNiaConstant.PROJECTFOLDERNAME))
             {
-                DirectoryInfo d = Directory.CreateDirectory(strappdata + "\\garmenia\\Files_1_0");
+                Directory.CreateDirectory(strappdata + GarmeNiaConstant.PROJECTFOLDERNAME);
             }
-            using (Stream fStream = File.Open(@strappdata + @"\garmenia\Files_1_0\\SharedFilesInfo.osl", FileMode.Create))
+            using (Stream fStream = File.Open(strappdata + GarmeNiaConstant.STORAGEFILENAME, FileMode.Create))
             {
 
                     BinaryFormatter converter = new BinaryFormatter();
@@ -77,15 +77,15 @@ namespace Files_1_0
                     fStream.Close();
             }
         }                
-        public void deSerlizeList()
+        public void deserializeList()
         {
             // Cleared first, so a missing file leaves the getter to create a fresh empty list. A
             // deserialize failure leaves it null and throws.
             filelist = null;
-            string strappdata = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData).ToString();
-            if (File.Exists(strappdata + "\\garmenia\\Files_1_0\\\\SharedFilesInfo.osl"))
+            string strappdata = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+            if (File.Exists(strappdata + GarmeNiaConstant.STORAGEFILENAME))
             {
-                using (Stream fStream = File.Open(@strappdata + @"\garmenia\Files_1_0\\SharedFilesInfo.osl", FileMode.OpenOrCreate))
+                using (Stream fStream = File.Open(strappdata + GarmeNiaConstant.STORAGEFILENAME, FileMode.OpenOrCreate))
                 {
 
 

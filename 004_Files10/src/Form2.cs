@@ -32,7 +32,7 @@ namespace Files_1_0
             this.Closing += new System.ComponentModel.CancelEventHandler(Form2_Closing);
             // Reloads the singleton from disk, so any unsaved in-memory changes are replaced
             // before the view is filled.
-            FileList.getInstance.deSerlizeList();
+            FileList.getInstance.deserializeList();
             if (firstload)
             {
                 foreach (FileitemModel fileinfo in FileList.getInstance.sharedfiles)
@@ -78,7 +78,6 @@ namespace Files_1_0
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 string[] files = openFileDialog1.FileNames;
-                    int n = files.Length;
                     foreach (string file in files)
                     {
                         alreadyshared = false;
@@ -116,7 +115,6 @@ namespace Files_1_0
                             listView1.Items.Add(item1);
                             FileList.getInstance.sharedfiles.Add(finfo);
                             FileList.getInstance.presentfilecount = FileList.getInstance.presentfilecount + 1;
-                            n = n - 1;
                         }
                         else
                             MessageBox.Show("File Already Shared", "GarmeNia");
@@ -125,7 +123,7 @@ namespace Files_1_0
                    
                 // Runs even when every picked file was a duplicate, rewriting the stored list
                 // unchanged.
-                FileList.getInstance.serlizeList();
+                FileList.getInstance.serializeList();
                 
             }
         }
@@ -165,8 +163,8 @@ namespace Files_1_0
         /// </summary>
         private void open_in_explorer(object sender, EventArgs e)
         {
-            ListView.SelectedListViewItemCollection selectedItmecollection = listView1.SelectedItems;
-            foreach (ListViewItem item in selectedItmecollection)
+            ListView.SelectedListViewItemCollection selectedItems = listView1.SelectedItems;
+            foreach (ListViewItem item in selectedItems)
             {
                 foreach (FileitemModel fileinfo in FileList.getInstance.sharedfiles)
                 {
@@ -184,11 +182,11 @@ namespace Files_1_0
         /// </summary>
         private void Remove_Click(object sender, EventArgs e)
         {
-            ListView.SelectedListViewItemCollection selectedItmecollection = listView1.SelectedItems;
+            ListView.SelectedListViewItemCollection selectedItems = listView1.SelectedItems;
 
-            if (selectedItmecollection.Count > 0)
+            if (selectedItems.Count > 0)
             {
-                foreach (ListViewItem item in selectedItmecollection)
+                foreach (ListViewItem item in selectedItems)
                 {
                     listView1.Items.Remove(item);
 
@@ -210,14 +208,14 @@ namespace Files_1_0
             else
                 MessageBox.Show("Please select a File/Folder to unshare.", "GarmeNia");
             // Saves even when nothing was selected.
-            FileList.getInstance.serlizeList();
+            FileList.getInstance.serializeList();
         }
         /// <summary>
         /// Saves on close so that changes survive a restart.
         /// </summary>
         public void Form2_Closing(Object sender, System.ComponentModel.CancelEventArgs cArgs)
         {
-            FileList.getInstance.serlizeList();
+            FileList.getInstance.serializeList();
         }
         /// <summary>
         /// Shares one folder, storing how many files lie beneath it; any exception during the scan
@@ -230,10 +228,10 @@ namespace Files_1_0
                 try
                 {
                     string folder = folderBrowserDialog1.SelectedPath;
-                    string[] v = folder.Split('\\', System.IO.Path.DirectorySeparatorChar);
+                    string[] pathParts = folder.Split('\\', System.IO.Path.DirectorySeparatorChar);
                     // Split never yields null elements; a path without a separator (backslash or
-                    // this machine's own) makes v[1] throw, and the catch below handles that.
-                    if (v[1] == null)
+                    // this machine's own) makes pathParts[1] throw, and the catch below handles that.
+                    if (pathParts[1] == null)
                     {
                         MessageBox.Show("Invalid folder", "GarmeNia");
                         return;
@@ -277,7 +275,7 @@ namespace Files_1_0
                     MessageBox.Show("The contents of this folder can be shared only by the administrator!", "GarmeNia");
                 }
             }
-            FileList.getInstance.serlizeList();
+            FileList.getInstance.serializeList();
         }
         /// <summary>
         /// Recursive count of files under d. An unreadable subfolder throws, and the exception
@@ -369,7 +367,7 @@ namespace Files_1_0
             }
             else
                 MessageBox.Show("Please share Files/Folder.", "GarmeNia");
-            FileList.getInstance.serlizeList();
+            FileList.getInstance.serializeList();
         }
     }
 }

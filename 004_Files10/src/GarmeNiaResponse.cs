@@ -14,24 +14,23 @@ namespace Files_1_0
         /// Whether the path is a shared item or lies under one (isInsideSharedItem); returns the
         /// strings "true" or "false".
         /// </summary>
-        public static string checkForSharedFile(string initial)
+        public static string checkForSharedFile(string path)
         {
-            string AdrsFile = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData).ToString();
-            if (!Directory.Exists(AdrsFile + GarmeNiaConstant.PROJECTFOLDERNAME))
+            string appData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+            if (!Directory.Exists(appData + GarmeNiaConstant.PROJECTFOLDERNAME))
             {
                 return "false";
             }
-            if (!File.Exists(AdrsFile + GarmeNiaConstant.STORAGEFILENAME))
+            if (!File.Exists(appData + GarmeNiaConstant.STORAGEFILENAME))
             {
 
 
                 return "false";
             }
-            AdrsFile += GarmeNiaConstant.STORAGEFILENAME;
             if (FileList.getInstance.sharedfiles.Capacity == 0)
-                FileList.getInstance.deSerlizeList();
+                FileList.getInstance.deserializeList();
 
-           return isInsideSharedItem(initial) ? "true" : "false";
+           return isInsideSharedItem(path) ? "true" : "false";
             
         }
         /// <summary>
@@ -42,25 +41,24 @@ namespace Files_1_0
         public static string getFileList(string path)
         {
             // Loaded on every call, so the isInsideSharedItem check below sees the current list.
-            FileList.getInstance.deSerlizeList();
+            FileList.getInstance.deserializeList();
 
             if (path == "")
             {
-                string AdrsFile = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData).ToString();
-                if (!Directory.Exists(AdrsFile + GarmeNiaConstant.PROJECTFOLDERNAME))
+                string appData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+                if (!Directory.Exists(appData + GarmeNiaConstant.PROJECTFOLDERNAME))
                 {
-                    return "[]";
+                    return GarmeNiaConstant.EMPTYARRAY;
                 }
-                if (!File.Exists(AdrsFile + GarmeNiaConstant.STORAGEFILENAME))
+                if (!File.Exists(appData + GarmeNiaConstant.STORAGEFILENAME))
                 {
 
 
-                    return "[]";
+                    return GarmeNiaConstant.EMPTYARRAY;
                 }
-                AdrsFile += GarmeNiaConstant.STORAGEFILENAME;
-                ArrayList model1 = new ArrayList();
+                ArrayList model = new ArrayList();
                 if (FileList.getInstance.sharedfiles.Capacity == 0)
-                    FileList.getInstance.deSerlizeList();
+                    FileList.getInstance.deserializeList();
                 // Matched exactly against filetype. Applies to directly shared files only, not to
                 // entries listed inside shared folders.
                 ArrayList extensions = new ArrayList();
@@ -84,7 +82,7 @@ namespace Files_1_0
                         {
                             FileInfo info = new FileInfo(file.filepath);
                             if (!extensions.Contains(file.filetype))
-                                model1.Add(file.filepath + "|" + Math.Round(info.Length / 1024d) + "kb|" + info.CreationTime.ToShortDateString() + " " + info.CreationTime.ToShortTimeString());
+                                model.Add(file.filepath + "|" + Math.Round(info.Length / 1024d) + "kb|" + info.CreationTime.ToShortDateString() + " " + info.CreationTime.ToShortTimeString());
                         }
                     }
                     else
@@ -93,35 +91,35 @@ namespace Files_1_0
                         if (d.Exists)
                         {
                             TreeNodeStruct tn = new TreeNodeStruct(d);
-                            model1.Add(JSON.JsonDecode(tn.ToString()));
+                            model.Add(JSON.JsonDecode(tn.ToString()));
                         }
                     }
                 }
 
 
                 SortedList filelist = new SortedList();
-                filelist.Add("model", model1);
+                filelist.Add("model", model);
                 String str = JSON.JsonEncode(filelist);
-                Console.WriteLine(JSON.JsonEncode(filelist));
+                Console.WriteLine(str);
                 return str;
             }
             else
             {
-                ArrayList model1 = new ArrayList();
+                ArrayList model = new ArrayList();
                 DirectoryInfo d = new DirectoryInfo(path);
                 if (d.Exists && isInsideSharedItem(d.FullName))
                 {
                     TreeNodeStruct tn = new TreeNodeStruct(d);
-                    model1 = (ArrayList)JSON.JsonDecode(tn.ToString());
+                    model = (ArrayList)JSON.JsonDecode(tn.ToString());
 
                     SortedList filelist = new SortedList();
-                    filelist.Add("model", model1);
+                    filelist.Add("model", model);
                     String str = JSON.JsonEncode(filelist);
-                    Console.WriteLine(JSON.JsonEncode(filelist));
+                    Console.WriteLine(str);
                     return str;
                 }
                 else
-                    return "[]";
+                    return GarmeNiaConstant.EMPTYARRAY;
             }
         }
 

@@ -117,7 +117,7 @@ namespace Files_1_0
         private static bool IsWithinSharedItems(string file)
         {
             if (FileList.getInstance.sharedfiles.Count == 0)
-                FileList.getInstance.deSerlizeList();
+                FileList.getInstance.deserializeList();
             string fullPath = Path.GetFullPath(file);
             foreach (FileitemModel item in FileList.getInstance.sharedfiles)
             {

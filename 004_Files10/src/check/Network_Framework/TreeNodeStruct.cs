@@ -21,27 +21,27 @@ namespace check.Network_Framework
         
        public  ArrayList files = new ArrayList();
 
-       public TreeNodeStruct(DirectoryInfo o)
+       public TreeNodeStruct(DirectoryInfo directory)
         {
-            this.dirname = o.FullName;
-            this.enumerateFiles(o);       
-            this.enumerateDirs(o);
+            this.dirname = directory.FullName;
+            this.enumerateFiles(directory);       
+            this.enumerateDirs(directory);
         }
-       public TreeNodeStruct(DirectoryInfo o, int level)
+       public TreeNodeStruct(DirectoryInfo directory, int level)
         {
             this.level = level;
-            this.dirname = o.Name;
+            this.dirname = directory.Name;
             
             // Level 3 is the deepest node built. At that level, any content is shown as the single
             // marker ":|:|:" instead of file entries.
             if (level < 3)
-                this.enumerateFiles(o);
+                this.enumerateFiles(directory);
             else
-                if(o.GetFiles().Length!=0 || o.GetDirectories().Length!=0)
+                if(directory.GetFiles().Length!=0 || directory.GetDirectories().Length!=0)
                 this.files.Add(":|:|:");
-            this.enumerateDirs(o);
+            this.enumerateDirs(directory);
         }
-       private void enumerateDirs(DirectoryInfo o)
+       private void enumerateDirs(DirectoryInfo directory)
        {
            this.child = new ArrayList(); 
          
@@ -50,7 +50,7 @@ namespace check.Network_Framework
         {
             int lvl = this.level + 1;
             // A subfolder that cannot be read is left out; the loop goes on with the others.
-            foreach (DirectoryInfo d in o.GetDirectories())
+            foreach (DirectoryInfo d in directory.GetDirectories())
             {
                 if (this.level < 3)
                 {
@@ -73,11 +73,11 @@ namespace check.Network_Framework
         }
             
        }
-       private void enumerateFiles(DirectoryInfo o)
+       private void enumerateFiles(DirectoryInfo directory)
        {           
-                if (o.GetFiles().Length != 0)
+                if (directory.GetFiles().Length != 0)
                 {
-                    foreach (FileInfo x in o.GetFiles())
+                    foreach (FileInfo x in directory.GetFiles())
                     {
                         string extension = Path.GetExtension(x.Name);
                         // Shown as whole kilobytes with at least two digits: 5120 bytes gives
