@@ -88,7 +88,7 @@ namespace ObveDex.Print_1_0
 
                bool check = printer.Contains("Writer") || printer.Contains("session");
                if (!check)
-                listprinters.Add(printer.ToString());
+                listprinters.Add(printer);
             }
             return listprinters;
         }
@@ -101,7 +101,7 @@ namespace ObveDex.Print_1_0
             foreach (String printer in PrinterSettings.InstalledPrinters)
             {
 
-                list.Add(printer.ToString());
+                list.Add(printer);
             }
             return list;
         }
@@ -214,24 +214,18 @@ namespace ObveDex.Print_1_0
             #region try catch
             try
             {
-                string AppPath = Application.ExecutablePath;
-                string newpath = Path.GetDirectoryName(AppPath);
+                string newpath = Path.GetDirectoryName(Application.ExecutablePath);
 
-                MyDLL = Assembly.LoadFrom(@newpath + "//" + AssemblyName + ".dll");
+                MyDLL = Assembly.LoadFrom(newpath + "//" + AssemblyName + ".dll");
 
                 foreach (Type MyType in MyDLL.GetTypes())
                 {
-                    if (MyType.IsClass == true)
+                    if (MyType.IsClass)
                     {
                         if (MyType.FullName.EndsWith("." + className))
                         {
-                            object MyInstanceObject;
-
-                            MyInstanceObject = Activator.CreateInstance(MyType);
-                            object result;
-                            result = MyType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, MyInstanceObject, parameterForTheMethod);
-
-                            return result;
+                            object MyInstanceObject = Activator.CreateInstance(MyType);
+                            return MyType.InvokeMember(methodName, BindingFlags.InvokeMethod, null, MyInstanceObject, parameterForTheMethod);
 
                         }
                     }
@@ -262,19 +256,19 @@ namespace ObveDex.Print_1_0
 
         public static bool checkForSharedFile(string fileName)
         {
-            SortedList sl = new SortedList();
-            sl.Add("action", "FILES:FILE");
-            sl.Add("file", fileName);
-            sl.Add("target", "target");
-            sl.Add("devicetype", "devicetype");
-            sl.Add("mac", "mac");
-            object[] o = new object[1];
-            o[0] = sl;
+            SortedList parameters = new SortedList();
+            parameters.Add("action", "FILES:FILE");
+            parameters.Add("file", fileName);
+            parameters.Add("target", "target");
+            parameters.Add("devicetype", "devicetype");
+            parameters.Add("mac", "mac");
+            object[] arguments = new object[1];
+            arguments[0] = parameters;
 
-                string listString = getKey(PrinterClass.FILESDLLNAME);
-                SortedList sd1 = UseDLL(listString, "Plugin", "GetData", o) as SortedList;
+                string pluginName = getKey(PrinterClass.FILESDLLNAME);
+                SortedList response = UseDLL(pluginName, "Plugin", "GetData", arguments) as SortedList;
 
-                    if (sd1 == null || sd1["action"].ToString().Contains("failure"))
+                    if (response == null || response["action"].ToString().Contains("failure"))
                         return false;
                     else
                         return true;         
@@ -478,7 +472,7 @@ namespace ObveDex.Print_1_0
                     else
                         pd.DefaultPageSettings.Landscape = false;
 
-                    pd.PrintPage += new PrintPageEventHandler(pqr);
+                    pd.PrintPage += new PrintPageEventHandler(printPhoto);
 
                     photo = Image.FromFile(para["FileName"].ToString());
 
@@ -541,18 +535,10 @@ namespace ObveDex.Print_1_0
             }
         }
 
-        static void pqr(object o, PrintPageEventArgs e)
+        static void printPhoto(object sender, PrintPageEventArgs e)
         {
-            Image img = photo; //image
-
             Rectangle dest = new Rectangle(100, 100, e.PageBounds.Width - 200, e.PageBounds.Height - 200);//destination point of image
-            int sx = 0;
-            int sy = 0;
-            int sw = img.Width;// image height and width
-            int sh = img.Height;//image height and width
-
-            GraphicsUnit units = GraphicsUnit.Pixel;
-            e.Graphics.DrawImage(img, dest, sx, sy, sw, sh, units);
+            e.Graphics.DrawImage(photo, dest, 0, 0, photo.Width, photo.Height, GraphicsUnit.Pixel);
 
         }
         #endregion printfile

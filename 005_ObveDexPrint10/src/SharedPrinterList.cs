@@ -69,8 +69,8 @@ namespace ObveDex.Print_1_0
 
         public void GetObjectData(SerializationInfo info, StreamingContext ctxt)
         {
-            info.AddValue("sharedprinters", (object)_sharedprinters);
-            info.AddValue("printercount", (object)_presentprintercount);
+            info.AddValue("sharedprinters", _sharedprinters);
+            info.AddValue("printercount", _presentprintercount);
         }
 
         private static DataContractSerializer CreateSerializer()
@@ -80,9 +80,9 @@ namespace ObveDex.Print_1_0
             return new DataContractSerializer(typeof(SharedPrinterList), new Type[] { typeof(List<PrinteritemModel>) });
         }
 
-        public void serlizeList()
+        public void serializeList()
         {
-            string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData).ToString();
+            string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
             //creating directory store 
             if (!Directory.Exists(path + @"\garmenia\Print_1_0"))
             {
@@ -90,33 +90,33 @@ namespace ObveDex.Print_1_0
             }
             // FileMode.Create truncates an existing file, so each save replaces the previous
             // contents.
-            using Stream TestFileStream = File.Open(path + @"\garmenia\\Print_1_0\\SharedPrinterInfo.osl", FileMode.Create);
+            using Stream fileStream = File.Open(path + @"\garmenia\\Print_1_0\\SharedPrinterInfo.osl", FileMode.Create);
             DataContractSerializer serializer = CreateSerializer();
             Console.WriteLine("Writing files Information");
             // Writes the shared instance, whichever object this is called on.
-            serializer.WriteObject(TestFileStream, printerlist);
-            TestFileStream.Close();
+            serializer.WriteObject(fileStream, printerlist);
+            fileStream.Close();
         }
 
-        public void deSerlizeList()
+        public void deserializeList()
         {
             // Clearing the instance first means a missing or unreadable file leaves it null, so
             // the next getInstance starts an empty list with count 0.
             printerlist = null;
-            string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData).ToString();
+            string path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
             if (File.Exists(path + @"\garmenia\\Print_1_0\\SharedPrinterInfo.osl"))
             {
-                Stream TestFileStream = File.Open(path + @"\garmenia\\Print_1_0\\SharedPrinterInfo.osl", FileMode.OpenOrCreate);
+                Stream fileStream = File.Open(path + @"\garmenia\\Print_1_0\\SharedPrinterInfo.osl", FileMode.OpenOrCreate);
                 DataContractSerializer deserializer = CreateSerializer();
                 try
                 {
                     // Replaces the shared instance with the one read from the file.
-                    printerlist = (SharedPrinterList)deserializer.ReadObject(TestFileStream);
+                    printerlist = (SharedPrinterList)deserializer.ReadObject(fileStream);
                 }
                 catch (Exception ex)
                 {
                 }
-                TestFileStream.Close();
+                fileStream.Close();
             }
         }
     }
