@@ -285,10 +285,10 @@ namespace GarmeNia.Activation
         /// </summary>
         private void setKey(string key, string value)
         {
-            RegistryKey hive_key = Registry.CurrentUser.OpenSubKey("SOFTWARE\\GarmeNia\\Settings", true);
+            RegistryKey hive_key = Registry.CurrentUser.OpenSubKey(UserActivation.SUBKEY, true);
             if (hive_key == null)
             {
-                hive_key = Registry.CurrentUser.CreateSubKey("SOFTWARE\\GarmeNia\\Settings");
+                hive_key = Registry.CurrentUser.CreateSubKey(UserActivation.SUBKEY);
             }
 
             hive_key.SetValue(key, value);

@@ -10,7 +10,7 @@ namespace Files_1_0
         private System.Windows.Forms.ListView listView1;
         private System.Windows.Forms.ColumnHeader Folder_name;
         private System.Windows.Forms.ColumnHeader File_Type;
-        private System.Windows.Forms.ColumnHeader Filesize;
+        private System.Windows.Forms.ColumnHeader LastModified;
         private System.Windows.Forms.PictureBox pictureBox1;
         private System.Windows.Forms.Button ShareFolders;
         private System.Windows.Forms.ColumnHeader Path;
@@ -39,7 +39,7 @@ namespace Files_1_0
             this.listView1 = new System.Windows.Forms.ListView();
             this.Folder_name = new System.Windows.Forms.ColumnHeader();
             this.File_Type = new System.Windows.Forms.ColumnHeader();
-            this.Filesize = new System.Windows.Forms.ColumnHeader();
+            this.LastModified = new System.Windows.Forms.ColumnHeader();
             this.Path = new System.Windows.Forms.ColumnHeader();
             this.imageList1 = new System.Windows.Forms.ImageList(this.components);
             this.btnRefresh = new System.Windows.Forms.Button();
@@ -98,7 +98,7 @@ namespace Files_1_0
             this.listView1.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
             this.Folder_name,
             this.File_Type,
-            this.Filesize,
+            this.LastModified,
             this.Path});
             this.listView1.FullRowSelect = true;
             this.listView1.Location = new System.Drawing.Point(12, 63);
@@ -123,10 +123,10 @@ namespace Files_1_0
             this.File_Type.Text = "File Type";
             this.File_Type.Width = 90;
             // 
-            // Filesize
+            // LastModified
             // 
-            this.Filesize.Text = "Last Modified";
-            this.Filesize.Width = 152;
+            this.LastModified.Text = "Last Modified";
+            this.LastModified.Width = 152;
             // 
             // Path
             // 
